@@ -644,7 +644,7 @@ namespace GalvaNia
                 if (tile.Position.Y > maxY)
                     maxY = tile.Position.Y;
                 // OK is only ever set true here, never cleared.
-                if (tile.Id == (int)TypeEnum.Character)
+                if (tile.Id == (int)TypeEnum.SPLITTER)
                     OK = true;
             }
 

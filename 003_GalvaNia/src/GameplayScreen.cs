@@ -8,7 +8,7 @@ namespace GalvaNia
     /// <summary>
     /// This screen implements the actual game logic. 
     /// </summary>
-    internal class GameplayScreen : GameScreen
+    internal partial class GameplayScreen : GameScreen
     {
         /// <summary>
         /// Default screen uses background variant 1; the level constructor is given no file name

@@ -8,7 +8,7 @@ namespace GalvaNia
     /// <summary>
     /// A UI in game overlay for the game
     /// </summary>
-    class Hud
+    partial class Hud
     {
         Level level;
         SpriteFont hudFont;
@@ -24,9 +24,6 @@ namespace GalvaNia
             hudFont = AssetManager.GetFont("hudFont");
         }
 
-        public void Draw(SpriteBatch spriteBatch)
-        {
-        }
         /// <summary>
         /// Draws the hud
         /// </summary>

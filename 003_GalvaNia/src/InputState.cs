@@ -11,7 +11,7 @@ namespace GalvaNia
     /// properties for high level input actions such as "move up through the menu"
     /// or "pause the game".
     /// </summary>
-    public class InputState
+    public partial class InputState
     {
         #region Fields
 
@@ -69,28 +69,6 @@ namespace GalvaNia
                 }
             }
         }
-
-        /// <summary>
-        /// Keyboard input is not used; this always reports no press.
-        /// </summary>
-        public bool IsNewKeyPress(Keys key, PlayerIndex? controllingPlayer, out PlayerIndex playerIndex)
-        {
-            if (controllingPlayer.HasValue)
-            {
-                // Read input from the specified player.
-                playerIndex = controllingPlayer.Value;
-                return false;
-               
-            }
-            else
-            {
-                // Accept input from any player.
-                playerIndex = 0;
-                return false;
-
-            }
-        }
-
 
         /// <summary>
         /// Checks whether a button was newly pressed.
@@ -208,16 +186,17 @@ namespace GalvaNia
         }
 
         /// <summary>
-        /// Keyboard queries always return false.
+        /// Keyboard queries read the keyboard of player index i, the first one when i is left out.
         /// </summary>
-        public bool IsKeyPressed(Keys key, int i)
+        public bool IsKeyPressed(Keys key, int i = 0)
         {
-            return false;
+            return CurrentKeyboardStates[i].IsKeyDown(key)
+                && LastKeyboardStates[i].IsKeyUp(key);
         }
 
-        public bool IsKeyDown(Keys key, int i)
+        public bool IsKeyDown(Keys key, int i = 0)
         {
-            return false;
+            return CurrentKeyboardStates[i].IsKeyDown(key);
         }
 
         public bool IsButtonDown(Buttons button, int i)

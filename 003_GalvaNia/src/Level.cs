@@ -13,7 +13,7 @@ using GalvaNiaLibrary;
 
 namespace GalvaNia
 {
-    public class Level
+    public partial class Level
     {
         public PhysicsSimulator PhysicsSimulator { get; set; }
         public List<GameObject> GameObjects

@@ -15,7 +15,7 @@ namespace GalvaNia
     /// Grid of numWorlds rows by numLevels columns. One flat index, stage + world * numLevels, is
     /// shared by selectedEntry, menuEntries, isLevelUnlocked and levelPreviews.
     /// </summary>
-    class LevelSelectScreen : MenuScreen
+    partial class LevelSelectScreen : MenuScreen
     {
 
         const int numWorlds = 4;

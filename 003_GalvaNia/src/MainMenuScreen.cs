@@ -11,7 +11,7 @@ using System.Collections.Generic;
 namespace GalvaNia
 {
     /// The main menu screen, first thing the player sees on start-up.
-    class MainMenuScreen : MenuScreen
+    partial class MainMenuScreen : MenuScreen
     {
         #region Fields
 

@@ -8,7 +8,7 @@ namespace GalvaNia
     /// screen, and gives the user a chance to configure the game
     /// in various hopefully useful ways.
     /// </summary>
-    class OptionsMenuScreen : MenuScreen
+    partial class OptionsMenuScreen : MenuScreen
     {
         MenuEntry personaMenuEntry;
         MenuEntry languageMenuEntry;
@@ -50,11 +50,6 @@ namespace GalvaNia
             MenuEntries.Add(personaMenuEntry);
             MenuEntries.Add(languageMenuEntry);
             MenuEntries.Add(back);
-        }
-        public override void LoadContent()
-        {
-            tex_bg = AssetManager.GetTexture("background");
-            tex_panel = AssetManager.GetTexture("Spring"); base.LoadContent();
         }
 
         void SetMenuEntryText()

@@ -8,7 +8,7 @@ namespace GalvaNia
     /// Draws cloud sprites that drift sideways at a fixed speed and wrap around the viewport edges.
     /// Draw can overwrite a cloud's velocity, and Update then uses the new value.
     /// </summary>
-    class ParallaxClouds
+    partial class ParallaxClouds
     {
         //parallax cloud arrays
         ScreenManager screenManager;
