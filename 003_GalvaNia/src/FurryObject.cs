@@ -39,7 +39,7 @@ namespace GalvaNia
             furEffect = AssetManager.GetEffect("FurEffect");
             // Single-level 500x500 colour texture; its size sets how finely hair strands can be
             // placed.
-            furTexture = new Texture2D(level.ScreenManager.GraphicsDevice, 500, 500, 1, TextureUsage.None, SurfaceFormat.Color);
+            furTexture = new Texture2D(level.ScreenManager.GraphicsDevice, 500, 500, false, SurfaceFormat.Color);
 
             CreateCircleBody(radius, mass, 50);
             // The body must exist before the texture is filled; the fill depends only on density
@@ -91,7 +91,7 @@ namespace GalvaNia
                 // The red channel stores how far up the shell this strand reaches. For example,
                 // layer 25 of 100 gives 0.25, sqrt 0.5, red 127. Alpha 255 marks a hair;
                 // transparent pixels have none.
-                pixels[(y * width) + x] = new Color((byte)(layerPercentage * 255), 0, 0, 255);
+                pixels[(y * width) + x] = new Color((int)(layerPercentage * 255), 0, 0, 255);
             }
             // Pixels picked twice keep the value of the last strand written there.
             furTexture.SetData(pixels);

@@ -19,7 +19,7 @@ namespace GalvaNia
         protected Model model;
         protected Texture2D texture;
         protected Matrix world = Matrix.Identity;
-        protected Vector3 startPosition;
+        protected Vector2 startPosition;
         protected float width;
         protected float height;
         protected bool isStatic;
@@ -66,12 +66,8 @@ namespace GalvaNia
         /// </summary>
         public Vector2 StartPosition
         {
-            get { return new Vector2(startPosition.X, startPosition.Y); }
-            set
-            {
-                startPosition.X = value.X;
-                startPosition.Y = value.Y;
-            }
+            get { return startPosition; }
+            set { startPosition = value; }
         }
 
         public Matrix World
@@ -109,7 +105,7 @@ namespace GalvaNia
         {
             model = AssetManager.GetModel(modelName);
             this.position = position;
-            startPosition = position;
+            startPosition = Position2D;
             IsActive = isActive;
             this.isStatic = isStatic;
             TargetID = new List<int>();

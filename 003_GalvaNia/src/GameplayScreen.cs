@@ -339,7 +339,7 @@ namespace GalvaNia
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
 
             // Sky-blue clear that shows behind the grassy background.
-            ScreenManager.GraphicsDevice.Clear(new Color((byte)42, (byte)168, (byte)241, 255));
+            ScreenManager.GraphicsDevice.Clear(new Color((byte)42, (byte)168, (byte)241, (byte)255));
 
             spriteBatch.Begin();
 
@@ -348,7 +348,7 @@ namespace GalvaNia
             {
                 if (level.Data.Id > 29)
                 {
-                    ScreenManager.GraphicsDevice.Clear(new Color((byte)178, (byte)236, (byte)225, 255));
+                    ScreenManager.GraphicsDevice.Clear(new Color((byte)178, (byte)236, (byte)225, (byte)255));
                     spriteBatch.Draw(AssetManager.GetTexture("icy-bg" + bgID), Vector2.Zero, new Color(Color.White, TransitionAlpha));
                     // The batch is ended before drawing clouds, because the cloud layer issues its
                     // own draws.
@@ -358,7 +358,7 @@ namespace GalvaNia
                 }
                 else
                 {
-                    ScreenManager.GraphicsDevice.Clear(new Color((byte)24, (byte)38, (byte)38, 255));
+                    ScreenManager.GraphicsDevice.Clear(new Color((byte)24, (byte)38, (byte)38, (byte)255));
                     spriteBatch.Draw(AssetManager.GetTexture("lava-bg" + bgID), Vector2.Zero, new Color(Color.White, TransitionAlpha));
                     spriteBatch.End();
 

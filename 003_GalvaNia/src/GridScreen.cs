@@ -155,7 +155,7 @@ namespace GalvaNia
 			// The origin is the text centre, so titlePosition is where the centre lands and the
 			// 1.25 scale grows around it.
 			Vector2 titleOrigin = font.MeasureString(menuTitle) / 2;
-			Color titleColor = new Color(192, 192, 192, TransitionAlpha);
+			Color titleColor = new Color(192, 192, 192, (int)TransitionAlpha);
 			float titleScale = 1.25f;
 
 			// The title rises by up to 100 px as the screen transitions.

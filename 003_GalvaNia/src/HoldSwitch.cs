@@ -30,7 +30,7 @@ namespace GalvaNia
             // While held, the switch sinks 0.2 per update until it reaches the destination height.
             // It rises at 0.1 per update only after it has bottomed out, which is what sets
             // canPopUp.
-            if(m_bActive == true && position.Y >= m_v3DestinationPosition.Y)
+            if(isPressed == true && position.Y >= pressedPosition.Y)
             {
                 Vector2 v_NewPosition = new Vector2(0, -0.2f);
                 body.Position += v_NewPosition;   
@@ -38,14 +38,14 @@ namespace GalvaNia
                 position.Y = body.Position.Y;
                 canPopUp = false;
             }
-            else if(m_bActive == false && position.Y <= startPosition.Y && canPopUp == true)
+            else if(isPressed == false && position.Y <= startPosition.Y && canPopUp == true)
             {
                 Vector2 v_NewPosition = new Vector2(0, 0.1f);
                 body.Position += v_NewPosition;
                 position.X = body.Position.X;
                 position.Y = body.Position.Y;
             }
-            else if(position.Y <= m_v3DestinationPosition.Y)
+            else if(position.Y <= pressedPosition.Y)
             {
                 canPopUp = true;
             }
@@ -53,7 +53,7 @@ namespace GalvaNia
             // change from held to released.
             if (TestRay() == true)
             {
-                m_bActive = true;
+                isPressed = true;
                 foreach (GameObject t in m_target)
                 {
                     t.IsActivated = true;
@@ -61,9 +61,9 @@ namespace GalvaNia
             }
             else
             {
-                if (m_bActive == true)
+                if (isPressed == true)
                 {
-                    m_bActive = false;
+                    isPressed = false;
                     foreach (GameObject t in m_target)
                     {
                         t.IsActivated = false;

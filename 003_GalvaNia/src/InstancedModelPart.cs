@@ -143,8 +143,7 @@ namespace GalvaNia
             }
 
             // create the new IndexBuffer based on the indices in our dynamically built array
-            indexBuffer = new IndexBuffer(graphicsDevice, dstIndexData.Length * sizeof(ushort), BufferUsage.None, IndexElementSize.SixteenBits);
-            // The buffer size is in bytes, two per 16-bit index.
+            indexBuffer = new IndexBuffer(graphicsDevice, IndexElementSize.SixteenBits, dstIndexData.Length, BufferUsage.None);
             indexBuffer.SetData<ushort>(dstIndexData);
         }
 

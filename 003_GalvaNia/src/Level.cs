@@ -193,7 +193,7 @@ namespace GalvaNia
                 // An empty target type means the speech is not tied to an object, so the target ID
                 // is marked as -1.
                 if (speech.TargetType == "") speech.TargetID = -1;
-                Vector3 pos = speech.ClosePosition;
+                Vector2 pos = speech.ClosePosition;
                 // A default (all-zero) colour from the data is treated as unset and replaced with
                 // white, so the text stays visible.
                 if (speech.Color == new Color())
@@ -1260,7 +1260,7 @@ namespace GalvaNia
             LoadingScreen.Load(
                 this.ScreenManager,
                 true,
-                this.Player.pI,
+                (PlayerIndex)this.Player.pI,
                 new GameplayScreen(Global.LevelId.ToString()));
         }
 

@@ -1,5 +1,6 @@
 #region Using Statements
 using System.IO;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Storage;
 #endregion

@@ -101,7 +101,7 @@ namespace GalvaNia
             // to leave.
             if (loadingIsSlow)
             {
-                ScreenManager.GraphicsDevice.Clear(new Color(42, 168, 241, TransitionAlpha));
+                ScreenManager.GraphicsDevice.Clear(new Color(42, 168, 241, (int)TransitionAlpha));
                 SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
                 SpriteFont font = ScreenManager.Font;
                 const string message = "Loading...";

@@ -14,7 +14,7 @@ namespace GalvaNia
         protected List<MenuEntry> menuEntries = new List<MenuEntry>();
         protected List<MenuButton> menuButtons = new List<MenuButton>();
         protected int selectedEntry = 0;
-        string menuTitle;
+        protected string menuTitle;
 
         protected IList<MenuEntry> MenuEntries
         {

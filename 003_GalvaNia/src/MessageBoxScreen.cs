@@ -140,7 +140,7 @@ namespace GalvaNia
                                                           (int)textSize.Y + vPad * 2);
 
             // One colour fades the box and the text in and out together.
-            Color colour = new Color(255, 255, 255, TransitionAlpha);
+            Color colour = new Color(255, 255, 255, (int)TransitionAlpha);
 
             // Draw the background rectangle.
             spriteBatch.Begin();

@@ -10,6 +10,7 @@ namespace GalvaNia
             // Disposing releases the game and its graphics resources after Run returns.
             using (GameStateManagementGame game = new GameStateManagementGame())
             {
+                VirtualGamePad.Attach(game);
                 game.Run();
             }
         }

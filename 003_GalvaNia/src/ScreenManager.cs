@@ -136,7 +136,7 @@ namespace GalvaNia
             Viewport viewport = GraphicsDevice.Viewport;
 
             SpriteBatch.Begin();
-            SpriteBatch.Draw(blankTexture, new Rectangle(0, 0, viewport.Width, viewport.Height), new Color(0, 0, 0, (byte)alpha));
+            SpriteBatch.Draw(blankTexture, new Rectangle(0, 0, viewport.Width, viewport.Height), new Color(0, 0, 0, alpha));
             SpriteBatch.End();
         }
     }

@@ -167,7 +167,7 @@ namespace GalvaNia
             EyeModel = AssetManager.GetModel("spherehighPoly");
 
             // Filled once by FillFurTexture below; every fur layer samples this same texture.
-            furTexture = new Texture2D(level.ScreenManager.GraphicsDevice, 500, 500, 1, TextureUsage.None, SurfaceFormat.Color);
+            furTexture = new Texture2D(level.ScreenManager.GraphicsDevice, 500, 500, false, SurfaceFormat.Color);
             
             radius = BigRadius;
             mass = BigMass;
@@ -304,7 +304,7 @@ namespace GalvaNia
                 alpha = (float)Math.Sqrt(alpha);
 
                 //Assign the new values for the alpha to the chosen pixel
-                data[randomRow * width + randomColumn] = new Color((byte)(alpha*255), 0, 0, 255);
+                data[randomRow * width + randomColumn] = new Color((int)(alpha*255), 0, 0, 255);
 
             }
 

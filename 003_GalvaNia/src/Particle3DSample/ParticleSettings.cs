@@ -7,7 +7,7 @@ namespace Particle3DSample
     /// How a particle system looks and moves; each system fills these in InitializeSettings.
     /// Random values are picked per particle between each Min and Max.
     /// </summary>
-    class ParticleSettings
+    public class ParticleSettings
     {
         public string TextureName = null;
 

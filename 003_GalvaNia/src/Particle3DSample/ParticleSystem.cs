@@ -10,7 +10,7 @@ namespace Particle3DSample
     /// a ring of ParticleVertex, move by the settings of the derived system, and are drawn as
     /// camera-facing sprites at their projected positions.
     /// </summary>
-    abstract class ParticleSystem : DrawableGameComponent
+    public abstract class ParticleSystem : DrawableGameComponent
     {
         ParticleSettings settings = new ParticleSettings();
         ContentManager content;
@@ -80,6 +80,16 @@ namespace Particle3DSample
             {
                 firstActiveParticle = (firstActiveParticle + 1) % particles.Length;
             }
+        }
+
+        public bool HasParticles
+        {
+            get { return firstActiveParticle != firstFreeParticle; }
+        }
+
+        public void ClearParticles()
+        {
+            firstActiveParticle = firstFreeParticle;
         }
 
         public void AddParticle(Vector3 position, Vector3 velocity)
