@@ -1,7 +1,7 @@
 // Stands in for the Xbox 360 controller: an SDL virtual game controller, attached at the program's
-// start, that MonoGame's GamePad reports as player one's pad. Its controls follow keyboard keys the
-// game does not read alongside the same control, so no key acts twice; tests press its controls with Press/Release,
-// SetSticks and SetTriggers.
+// start, that MonoGame's GamePad reports as player one's pad. Its controls follow keyboard keys that
+// the game does not read alongside the same control, so no key acts twice; tests press its controls
+// with Press/Release, SetSticks and SetTriggers.
 //
 // Pad control              Keys
 // Left stick               T up, F left, G down, H right

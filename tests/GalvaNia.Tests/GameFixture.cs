@@ -10,23 +10,72 @@ using Xunit;
 namespace GalvaNia.Tests
 {
     /// <summary>
-    /// One game for all tests, on a thread of its own that owns its window and GL context.
+    /// One game for all tests, started as Program.Main starts it, running its own loop on a thread
+    /// of its own. Tests hand it work that runs between its frames.
     /// </summary>
     public sealed class GameFixture : IDisposable
     {
-        readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
+        /// <summary>
+        /// Runs the queued work at the start of each frame, before the screens update.
+        /// </summary>
+        class Driver : GameComponent
+        {
+            public readonly ConcurrentQueue<Action> Work = new ConcurrentQueue<Action>();
+
+            public Driver(Game game)
+                : base(game)
+            {
+                UpdateOrder = int.MinValue + 1;
+            }
+
+            public override void Update(GameTime gameTime)
+            {
+                while (Work.TryDequeue(out Action action))
+                    action();
+            }
+        }
+
+        /// <summary>
+        /// MonoGame takes the thread that made the first game for its UI thread, so every game
+        /// of the test run is made and run on this one thread, one after another.
+        /// </summary>
+        static readonly BlockingCollection<Action> gameThreadWork = StartGameThread();
+
+        static BlockingCollection<Action> StartGameThread()
+        {
+            BlockingCollection<Action> work = new BlockingCollection<Action>();
+            new Thread(() => { foreach (Action action in work.GetConsumingEnumerable()) action(); }) { IsBackground = true }.Start();
+            return work;
+        }
+
+        static Thread gameThread;
+
+        readonly Driver driver;
 
         public GameStateManagementGame Game { get; private set; }
 
+        /// <summary>
+        /// Set once the game's loop has ended.
+        /// </summary>
+        public readonly ManualResetEventSlim Exited = new ManualResetEventSlim();
+
         public GameFixture()
         {
-            new Thread(() => { foreach (Action action in work.GetConsumingEnumerable()) action(); }) { IsBackground = true }.Start();
-            Do(() =>
+            using (ManualResetEventSlim started = new ManualResetEventSlim())
             {
-                Game = new GameStateManagementGame();
-                VirtualGamePad.Attach(Game);
-                Game.RunOneFrame();
-            });
+                gameThreadWork.Add(() =>
+                {
+                    gameThread = Thread.CurrentThread;
+                    Game = new GameStateManagementGame();
+                    VirtualGamePad.Attach(Game);
+                    Game.Components.Add(new Driver(Game));
+                    started.Set();
+                    Game.Run();
+                    Exited.Set();
+                });
+                started.Wait();
+            }
+            driver = Game.Components.OfType<Driver>().Single();
         }
 
         internal ScreenManager Screens
@@ -35,20 +84,27 @@ namespace GalvaNia.Tests
         }
 
         /// <summary>
-        /// Runs the action on the game's thread.
+        /// Runs the action on the game's thread between two frames (at once when called there).
         /// </summary>
         public void Do(Action action)
         {
+            if (Thread.CurrentThread == gameThread)
+            {
+                action();
+                return;
+            }
+
             Exception error = null;
             using (ManualResetEventSlim done = new ManualResetEventSlim())
             {
-                work.Add(() =>
+                driver.Work.Enqueue(() =>
                 {
                     try { action(); }
                     catch (Exception e) { error = e; }
                     done.Set();
                 });
-                done.Wait();
+                if (!done.Wait(TimeSpan.FromSeconds(30)))
+                    Assert.Fail("the game stopped running frames");
             }
             if (error != null)
                 ExceptionDispatchInfo.Capture(error).Throw();
@@ -56,18 +112,19 @@ namespace GalvaNia.Tests
 
         public void Frames(int count)
         {
-            Do(() => { for (int i = 0; i < count; i++) Game.RunOneFrame(); });
+            for (int i = 0; i < count; i++)
+                Do(() => { });
         }
 
         /// <summary>
-        /// Runs frames until the condition holds, failing after ten seconds of game time.
+        /// Runs frames until the condition holds, failing after about ten seconds.
         /// </summary>
         public void FramesUntil(Func<bool> condition)
         {
             for (int i = 0; i < 600; i++)
             {
                 bool met = false;
-                Do(() => { Game.RunOneFrame(); met = condition(); });
+                Do(() => met = condition());
                 if (met)
                     return;
             }
@@ -80,9 +137,9 @@ namespace GalvaNia.Tests
         public void Press(Buttons button)
         {
             VirtualGamePad.Press(button);
-            Frames(2);
+            Frames(3);
             VirtualGamePad.Release(button);
-            Frames(2);
+            Frames(3);
         }
 
         internal T Top<T>() where T : GameScreen
@@ -101,12 +158,13 @@ namespace GalvaNia.Tests
 
         public void Dispose()
         {
-            Do(() => Game.Dispose());
-            work.CompleteAdding();
+            Game.Exit();
+            Exited.Wait(TimeSpan.FromSeconds(10));
+            Game.Dispose();
         }
     }
 
-    [CollectionDefinition("Game")]
+    [CollectionDefinition("Game", DisableParallelization = true)]
     public class GameCollection : ICollectionFixture<GameFixture>
     {
     }

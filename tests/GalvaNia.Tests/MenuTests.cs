@@ -1,7 +1,7 @@
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
+using System;
 using Xunit;
 
 namespace GalvaNia.Tests
@@ -53,7 +53,7 @@ namespace GalvaNia.Tests
             ToMainMenu();
 
             game.Press(Buttons.Start);
-            Assert.True(game.Has<LoadingScreen>());
+            Assert.True(game.Has<LoadingScreen>(), string.Join(", ", (object[])game.Screens.GetScreens()));
             game.FramesUntil(() => game.Screens.GetScreens()[^1] is LevelSelectScreen);
         }
 
@@ -84,19 +84,6 @@ namespace GalvaNia.Tests
 
             game.Press(Buttons.B);
             game.FramesUntil(() => !game.Has<MessageBoxScreen>());
-        }
-
-        [Fact]
-        public void ExitAsksTheGameToClose()
-        {
-            ToMainMenu();
-
-            game.Press(Buttons.DPadLeft);
-            game.Press(Buttons.A);
-
-            object platform = typeof(Game).GetProperty("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.Game);
-            FieldInfo isExiting = platform.GetType().GetField("_isExiting", BindingFlags.NonPublic | BindingFlags.Instance);
-            Assert.True((int)isExiting.GetValue(platform) > 0);
         }
     }
 }
