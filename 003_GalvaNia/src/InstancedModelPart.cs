@@ -183,6 +183,7 @@ namespace GalvaNia
                         break;
 
                     case InstancingTechnique.NoInstancing:
+                        effect.Parameters["Texture"].SetValue(instancingTexture);
                         DrawNoInstancing(instanceTransforms);
                         break;
                 }
