@@ -2,6 +2,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using System;
+using System.IO;
 
 namespace GalvaNia
 {
@@ -327,8 +328,25 @@ namespace GalvaNia
         #endregion
 
         #region Screenshot..
+        /// <summary>
+        /// Saves the last frame drawn as Screenshots/&lt;level id&gt;.png under the working directory,
+        /// the name the level select's previews go by.
+        /// </summary>
         private void TakeScreenShot(GameTime gameTime)
         {
+            GraphicsDevice device = ScreenManager.GraphicsDevice;
+            int width = device.PresentationParameters.BackBufferWidth;
+            int height = device.PresentationParameters.BackBufferHeight;
+            Color[] pixels = new Color[width * height];
+            device.GetBackBufferData(pixels);
+
+            Directory.CreateDirectory("Screenshots");
+            using (Texture2D shot = new Texture2D(device, width, height))
+            using (FileStream file = File.Create(Path.Combine("Screenshots", level.Data.Id + ".png")))
+            {
+                shot.SetData(pixels);
+                shot.SaveAsPng(file, width, height);
+            }
         }
         #endregion
 
