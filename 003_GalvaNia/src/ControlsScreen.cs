@@ -34,6 +34,7 @@ namespace GalvaNia
             tex_movement = AssetManager.GetTexture("movement");
             tex_jump = AssetManager.GetTexture("jump");
             tex_highJump = AssetManager.GetTexture("jumpHigh");
+            clouds = new ParallaxClouds(ScreenManager);
 
             base.LoadContent();
         }

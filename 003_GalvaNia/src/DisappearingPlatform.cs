@@ -73,6 +73,8 @@ namespace GalvaNia
             // Keeps the drawn model in step with the collision size; 4.0 maps to scale 1.
             scale = width / 4.0f;
             UpdateWorldPosition();
+            // The instance the level draws it with shrinks and grows with it.
+            InstanceRef.SetNewMatrix(Matrix.CreateScale(7.8f) * Matrix.CreateTranslation(new Vector3(0, -1.2f, 0)) * world);
         }
 
         protected virtual bool OnCollision(Geom geom1, Geom geom2, ContactList contactList)

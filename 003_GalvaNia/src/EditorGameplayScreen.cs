@@ -8,8 +8,8 @@ using System;
 namespace GalvaNia
 {
     /// <summary>
-    /// Plays the level held by EditorScreen.Data instead of loading a level file. The base title,
-    /// cloud and help setup is skipped.
+    /// Plays the level held by EditorScreen.Data instead of loading a level file. The base screen
+    /// then sets up its title, clouds and help around that level.
     /// </summary>
     internal class EditorGameplayScreen : GameplayScreen
     {
@@ -22,6 +22,7 @@ namespace GalvaNia
 
             // Create the Level class to manage the gameplay aspects
             level = new Level(ScreenManager, EditorScreen.Data);
+            base.LoadContent();
 
             // Load the background
             background = AssetManager.GetTexture("background");

@@ -23,9 +23,10 @@ namespace GalvaNia
 		/// </summary>
 		public EditorMenuScreen() : base("Editor Level Select", 10, 10)
         {
-            // Relative to the working directory, while loading goes through the content pipeline
-            // as "Levels/<n>".
-            string path = "../../../Content/Levels/";
+            // The level files in the repository's Content/Levels, three folders above the
+            // program's bin/<config>/<tfm>/, while loading goes through the content pipeline as
+            // "Levels/<n>".
+            string path = System.AppContext.BaseDirectory + "../../../Content/Levels/";
             for(int i = 0; i < LevelSlots; i++)
             {
                 MenuEntry levelEntry = new MenuEntry(i.ToString());

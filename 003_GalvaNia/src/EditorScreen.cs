@@ -9,6 +9,7 @@ using System.Xml.Serialization;
 using GalvaNiaLibrary;
 using Microsoft.Xna.Framework.GamerServices;
 using System.Xml;
+using System.Reflection;
 
 namespace GalvaNia
 {
@@ -154,10 +155,11 @@ namespace GalvaNia
 
             background = AssetManager.GetTexture("gradientbg");
 
-            // A null Data starts an empty level. Otherwise Load rebuilds the scene from Data,
-            // which may have been left by an earlier editor instance.
+            // A null Data starts an empty level, named after its slot so that testing it shows
+            // its own title. Otherwise Load rebuilds the scene from Data, which may have been
+            // left by an earlier editor instance.
             if (Data == null)
-                Data = new LevelData();
+                Data = new LevelData { Id = LevelID, Name = "Level " + LevelID };
             else
                 Load();
         }
@@ -181,9 +183,9 @@ namespace GalvaNia
 
         private void Load()
         {
-            // The file check uses a path relative to the working directory and takes no extension.
-            // If it fails, the existing static Data is used as it is.
-            if (File.Exists("../../../Content/Levels/" + LevelID))
+            // The file check looks in the levels folder SaveToXML writes to, and takes no
+            // extension. If it fails, the existing static Data is used as it is.
+            if (File.Exists(AppContext.BaseDirectory + "../../../Content/Levels/" + LevelID))
                 Data = ScreenManager.Game.Content.Load<LevelData>("Levels/" + LevelID);
 
             for (int i = 0; i < Data.Tiles.Length; i++)
@@ -228,6 +230,10 @@ namespace GalvaNia
                     sceneObjects[i].Update(gameTime);
                 }
             }
+            else
+                // While paused the pad goes on being read, so the press that leaves the pause
+                // menu is not taken for a new press here.
+                gamePadOld = GamePad.GetState(ControllingPlayer.Value);
         }
 
         private void UpdateCameraChaseTarget()
@@ -604,11 +610,13 @@ namespace GalvaNia
         }
 
         /// <summary>
-        /// Sets Data.Id to LevelID before building the file name &lt;LevelID&gt;.xml.
+        /// Sets Data.Id to LevelID before building the file name &lt;LevelID&gt;.xml, in the
+        /// repository's Content/Levels, three folders above the program's bin/&lt;config&gt;/&lt;tfm&gt;/,
+        /// where the build compiles the levels from.
         /// </summary>
         public static void SaveToXML()
         {
-            string path = "../../../Content/Levels/";
+            string path = AppContext.BaseDirectory + "../../../Content/Levels/";
             string ext = ".xml";
             int id = LevelID;
             Data.Id = id;
@@ -619,8 +627,51 @@ namespace GalvaNia
 
             using (XmlWriter writer = XmlWriter.Create(filename, settings))
             {
+                writer.WriteStartElement("XnaContent");
+                WriteContent(writer, "Asset", Data);
+                writer.WriteEndElement();
             }
             Console.WriteLine("\nSaved the level! Don't forget to rebuild and include the xml!!!");
+        }
+
+        /// <summary>
+        /// Writes a value as the content pipeline's XmlImporter reads it: the Asset names its type;
+        /// an object gives its public properties, then its public fields, in order; an array gives
+        /// an Item for each element; a number list, vector, point or colour is one string; a null
+        /// is Null="true".
+        /// </summary>
+        static void WriteContent(XmlWriter writer, string name, object value)
+        {
+            writer.WriteStartElement(name);
+            if (name == "Asset")
+                writer.WriteAttributeString("Type", value.GetType().FullName);
+            if (value == null)
+                writer.WriteAttributeString("Null", "true");
+            else if (value is Array)
+                foreach (object item in (Array)value)
+                    WriteContent(writer, "Item", item);
+            else if (value is LevelData || value is TileProps || value is SpeechRenderingData)
+            {
+                foreach (PropertyInfo property in value.GetType().GetProperties())
+                    WriteContent(writer, property.Name, property.GetValue(value, null));
+                foreach (FieldInfo field in value.GetType().GetFields())
+                    WriteContent(writer, field.Name, field.GetValue(value));
+            }
+            else if (value is Vector3 v3)
+                writer.WriteString(XmlConvert.ToString(v3.X) + " " + XmlConvert.ToString(v3.Y) + " " + XmlConvert.ToString(v3.Z));
+            else if (value is Vector2 v2)
+                writer.WriteString(XmlConvert.ToString(v2.X) + " " + XmlConvert.ToString(v2.Y));
+            else if (value is Point point)
+                writer.WriteString(point.X + " " + point.Y);
+            else if (value is Color color)
+                writer.WriteString(color.A.ToString("X2") + color.R.ToString("X2") + color.G.ToString("X2") + color.B.ToString("X2"));
+            else if (value is List<int> list)
+                writer.WriteString(string.Join(" ", list));
+            else if (value is bool flag)
+                writer.WriteString(XmlConvert.ToString(flag));
+            else
+                writer.WriteString(value.ToString());
+            writer.WriteEndElement();
         }
 
         public void SetTiles()

@@ -69,6 +69,8 @@ namespace GalvaNia
             
 
             base.Update(gameTime);
+            // The instance the level draws it with falls with it.
+            InstanceRef.SetNewMatrix(Matrix.CreateScale(7.8f) * Matrix.CreateTranslation(new Vector3(0, -1.2f, 0)) * world);
         }
 
         protected virtual bool OnCollision(Geom geom1, Geom geom2, ContactList contactList)

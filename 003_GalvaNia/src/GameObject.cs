@@ -23,7 +23,7 @@ namespace GalvaNia
         protected float width;
         protected float height;
         protected bool isStatic;
-        protected bool m_activated = true;
+        protected bool m_activated;
 
         /// <summary>
         /// The objects this one drives, found from TargetID once the level is loaded.
@@ -47,7 +47,8 @@ namespace GalvaNia
         }
 
         /// <summary>
-        /// Set false for an object that a switch drives, and true when the switch is pressed.
+        /// False until something sets it: a switch when pressed, an icicle when a splitter passes
+        /// below (a moving platform starts true; the level sets a switch's targets false).
         /// </summary>
         public bool IsActivated
         {

@@ -36,7 +36,7 @@ namespace GalvaNia
 
         /// <summary>
         /// Indexed by level id: ids 0-9 are tutorials, 10-19 world 1, 20-29 world 2 and 30-39 world
-        /// 3. Any id of 40 or more, such as 99, has no entry here.
+        /// 3. Any id of 40 or more, such as 99, has no entry here and shows its level's own Name.
         /// </summary>
         private string[] levelNames =
         {
@@ -140,8 +140,10 @@ namespace GalvaNia
             // frame.
             ScreenManager.Game.ResetElapsedTime();
 
-            // Create the Level class to manage the gameplay aspects
-            level = new Level(ScreenManager, levelFileName);
+            // Create the Level class to manage the gameplay aspects, unless a subclass already
+            // made it from its own data (EditorGameplayScreen).
+            if (level == null)
+                level = new Level(ScreenManager, levelFileName);
 
             // Load the background
             background = AssetManager.GetTexture("gradientbg");
@@ -151,6 +153,8 @@ namespace GalvaNia
             // Every cloud layer gets 15 clouds across the upper half of the viewport.
             lavaClouds = new ParallaxClouds(ScreenManager, 15, ScreenManager.GraphicsDevice.Viewport.Height / 2, "clouds-lava-");
             icyClouds = new ParallaxClouds(ScreenManager, 15, ScreenManager.GraphicsDevice.Viewport.Height / 2, "clouds-icy-");
+            // Snow falls in the icy world (levels 30 to 39) only.
+            storm = new RainStorm2D(ScreenManager, 250, "Snowflake", 3);
 
             // Tooltip initialization
             splitTip = new Tooltip();
@@ -164,7 +168,7 @@ namespace GalvaNia
             hasRead3 = false;
 
             // Title string
-            this.levelTitle = levelNames[level.Data.Id];
+            this.levelTitle = level.Data.Id < levelNames.Length ? levelNames[level.Data.Id] : level.Data.Name;
             this.titleTransIn = true;
             this.displayTitle = true;
             this.titleAlpha = 0f;
@@ -198,6 +202,7 @@ namespace GalvaNia
                     if (level.Data.Id > 29)
                     {
                         icyClouds.Update(gameTime, level.Camera);
+                        storm.Update(gameTime, level.Camera);
                     }
                 }
                 else
@@ -373,6 +378,7 @@ namespace GalvaNia
                     spriteBatch.End();
 
                     icyClouds.Draw(gameTime, TransitionAlpha);
+                    storm.Draw(gameTime, level.Camera);
                 }
                 else
                 {

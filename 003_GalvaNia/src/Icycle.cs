@@ -49,6 +49,8 @@ namespace GalvaNia
             
 
             base.Update(gameTime);
+            // The icicle's instance hangs 8 units lower than a falling platform's (see Level.CreateIcycle).
+            InstanceRef.SetNewMatrix(Matrix.CreateScale(7.8f) * Matrix.CreateTranslation(new Vector3(0, -9.2f, 0)) * world);
         }
 
         public override void Reset()

@@ -98,6 +98,36 @@ namespace GalvaNia
                 btn_PlayGame.Position = nextPos;
                 MenuButtons.Add(btn_PlayGame);
                 nextPos.X = nextPos.X + 150;
+                // A second row, 100 pixels below the first, at x 490 to 790: controls, options
+                // and the level editor. Left and right pass through it between credits and exit,
+                // so exit stays last, left of play.
+                Vector2 rowPos = new Vector2(490, 455);
+                // Controls Button
+                btn_PlayGame = new MenuButton();
+                btn_PlayGame.UserDefinedPosition = true;
+                btn_PlayGame.OffImage = AssetManager.GetTexture("controls-OFF");
+                btn_PlayGame.OnImage = AssetManager.GetTexture("controls-ON");
+                btn_PlayGame.Selected += ControlsMenuEntrySelected;
+                btn_PlayGame.Position = rowPos;
+                MenuButtons.Add(btn_PlayGame);
+                rowPos.X = rowPos.X + 150;
+                // Options Button
+                btn_PlayGame = new MenuButton();
+                btn_PlayGame.UserDefinedPosition = true;
+                btn_PlayGame.OffImage = AssetManager.GetTexture("options-OFF");
+                btn_PlayGame.OnImage = AssetManager.GetTexture("options-ON");
+                btn_PlayGame.Selected += OptionsMenuEntrySelected;
+                btn_PlayGame.Position = rowPos;
+                MenuButtons.Add(btn_PlayGame);
+                rowPos.X = rowPos.X + 150;
+                // Editor Button
+                btn_PlayGame = new MenuButton();
+                btn_PlayGame.UserDefinedPosition = true;
+                btn_PlayGame.OffImage = AssetManager.GetTexture("editor-OFF");
+                btn_PlayGame.OnImage = AssetManager.GetTexture("editor-ON");
+                btn_PlayGame.Selected += EditorMenuEntrySelected;
+                btn_PlayGame.Position = rowPos;
+                MenuButtons.Add(btn_PlayGame);
                 // Exit Game Button
                 btn_PlayGame = new MenuButton();
                 btn_PlayGame.UserDefinedPosition = true;
@@ -121,6 +151,15 @@ namespace GalvaNia
         }
         void EditorMenuEntrySelected(object sender, PlayerIndexEventArgs e)
         {
+            ScreenManager.AddScreen(new EditorMenuScreen(), SYTAREL_Statics.playerOne);
+        }
+        void ControlsMenuEntrySelected(object sender, PlayerIndexEventArgs e)
+        {
+            ScreenManager.AddScreen(new ControlsScreen(), SYTAREL_Statics.playerOne);
+        }
+        void OptionsMenuEntrySelected(object sender, PlayerIndexEventArgs e)
+        {
+            ScreenManager.AddScreen(new OptionsMenuScreen(), SYTAREL_Statics.playerOne);
         }
         void CreditsMenuEntrySelected(object sender, PlayerIndexEventArgs e)
         {
@@ -215,9 +254,9 @@ namespace GalvaNia
             SYTAREL_Statics.InitDevice();
             SYTAREL_Statics.InitLoad();
 
-            // More than three buttons means the menu was built in trial mode. Once the trial ends,
+            // More than six buttons means the menu was built in trial mode. Once the trial ends,
             // the screen reloads itself so the buy button disappears.
-            if (menuButtons.Count > 3)
+            if (menuButtons.Count > 6)
             {
                 if (Guide.IsTrialMode == false)
                 {

@@ -167,7 +167,9 @@ namespace GalvaNia
                     }
 
                     // Open the file
-                    FileStream fileStream = File.Open(F, FileMode.Open, FileAccess.Read);
+                    // using closes it also when a damaged file makes Deserialize throw; left open,
+                    // its lock would make the next DoSaveGame fail.
+                    using FileStream fileStream = File.Open(F, FileMode.Open, FileAccess.Read);
 
                     // Read the data from the file
                     XmlSerializer serializer = new XmlSerializer(typeof(GooglySave));

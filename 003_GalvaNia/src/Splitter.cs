@@ -498,6 +498,8 @@ namespace GalvaNia
                         // constructor's subscription, so OnCollision can run more than once per
                         // contact.
                         geom.OnCollision += OnCollision;
+                        // The intro rose through the scenery with collision off; play needs it on.
+                        geom.CollisionEnabled = true;
 
                         level.CurrentState = LevelState.InGame;
                         Sound.Play("swish");

@@ -124,6 +124,7 @@ namespace GalvaNia
             id = editorObject.Id;
             model = AssetManager.GetModel(editorObject.ModelName);
             texture = AssetManager.GetTexture(editorObject.TextureName);
+            textureString = editorObject.TextureName;
             scale = editorObject.Scale;
             // Assigning the field directly leaves position3D at zero. The world translation stays
             // at the origin until Position or Position3D is set and SetupMatrix runs again.

@@ -97,6 +97,8 @@ namespace GalvaNia
             }
 
             world.Translation = position;
+            // The instance the level draws it with sinks and rises with it.
+            InstanceRef.SetNewMatrix(Matrix.CreateScale(7.8f) * Matrix.CreateTranslation(position - new Vector3(0, 1.2f, 0)));
         }
 
         public override void Reset()

@@ -52,6 +52,11 @@ namespace GalvaNia.Tests
 
         readonly Driver driver;
 
+        /// <summary>
+        /// What ended the game's loop, if it was an exception.
+        /// </summary>
+        Exception crash;
+
         public GameStateManagementGame Game { get; private set; }
 
         /// <summary>
@@ -70,12 +75,17 @@ namespace GalvaNia.Tests
                     VirtualGamePad.Attach(Game);
                     Game.Components.Add(new Driver(Game));
                     started.Set();
-                    Game.Run();
+                    try { Game.Run(); }
+                    catch (Exception e) { crash = e; }
                     Exited.Set();
                 });
                 started.Wait();
             }
             driver = Game.Components.OfType<Driver>().Single();
+
+            // On to the main menu, as a player starts: it loads the player's progress.
+            Press(Buttons.A);
+            FramesUntil(() => Screens.GetScreens()[^1] is MainMenuScreen menu && menu.ScreenState == ScreenState.Active);
         }
 
         internal ScreenManager Screens
@@ -104,7 +114,7 @@ namespace GalvaNia.Tests
                     done.Set();
                 });
                 if (!done.Wait(TimeSpan.FromSeconds(30)))
-                    Assert.Fail("the game stopped running frames");
+                    Assert.Fail("the game stopped running frames: " + crash);
             }
             if (error != null)
                 ExceptionDispatchInfo.Capture(error).Throw();

@@ -33,7 +33,8 @@ namespace GalvaNia.Tests
         {
             game.Do(() =>
             {
-                game.Screens.GetScreens()[0].ExitScreen();
+                foreach (GameScreen screen in game.Screens.GetScreens())
+                    screen.ExitScreen();
                 SYTAREL_Statics.playerOneSelected = false;
                 game.Screens.AddScreen(new SplashScreen(), null);
             });
@@ -52,8 +53,9 @@ namespace GalvaNia.Tests
         {
             ToMainMenu();
 
-            game.Press(Buttons.Start);
-            Assert.True(game.Has<LoadingScreen>(), string.Join(", ", (object[])game.Screens.GetScreens()));
+            VirtualGamePad.Press(Buttons.Start);
+            game.FramesUntil(() => game.Screens.GetScreens()[^1] is LoadingScreen);
+            VirtualGamePad.Release(Buttons.Start);
             game.FramesUntil(() => game.Screens.GetScreens()[^1] is LevelSelectScreen);
         }
 
