@@ -19,8 +19,9 @@ namespace GalvaNia
             _level = l;
 
             // Every completion writes rank THREE for this level id, replacing whatever rank was
-            // stored before.
-            SYTAREL_Statics.googlySave.Ranking[l.Data.Id] = LevelRank.THREE;
+            // stored before; the tutorial (99) has no rank.
+            if (l.Data.Id < SYTAREL_Statics.googlySave.Ranking.Length)
+                SYTAREL_Statics.googlySave.Ranking[l.Data.Id] = LevelRank.THREE;
 
 
             MenuButton restartLevelMenuEntry = new MenuButton();

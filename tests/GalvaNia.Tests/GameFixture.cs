@@ -30,7 +30,9 @@ namespace GalvaNia.Tests
 
             public override void Update(GameTime gameTime)
             {
-                while (Work.TryDequeue(out Action action))
+                // Only the work queued before this frame: work queued while it runs waits for the
+                // next frame, so each Do is a frame of its own.
+                for (int count = Work.Count; count > 0 && Work.TryDequeue(out Action action); count--)
                     action();
             }
         }

@@ -61,7 +61,7 @@ namespace GalvaNia.Tests
             Assert.Equal(0, Level.Data.Id);
 
             game.Press(Buttons.B);
-            game.FramesUntil(() => game.Screens.GetScreens()[^1] is GameplayScreen);
+            game.FramesUntil(() => game.Screens.GetScreens()[^1] is GameplayScreen && Level.CurrentState == LevelState.InGame);
 
             Splitter splitter = Level.Player.Splitter1;
             float startX = splitter.Position.X;

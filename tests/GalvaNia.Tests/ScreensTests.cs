@@ -112,8 +112,8 @@ namespace GalvaNia.Tests
         }
 
         /// <summary>
-        /// Trial menu: play, buy now, credits, then the second row (controls, options, editor),
-        /// then exit; left from play wraps round to exit.
+        /// Opens the editor on the slot chooseSlot moves to. The trial menu's buttons run play, buy
+        /// now, credits, the second row (controls, options, editor), exit; left from play wraps.
         /// </summary>
         EditorScreen OpenEditorOn(Action chooseSlot)
         {
