@@ -47,6 +47,8 @@ namespace GalvaNia
         protected void Explode()
         {
             Remove();
+            // Out of the level too, so a spent bomb no longer ends an attempt where it lay.
+            level.GameObjects.Remove(this);
         }
     }
 }

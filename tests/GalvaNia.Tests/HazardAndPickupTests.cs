@@ -205,7 +205,7 @@ namespace GalvaNia.Tests
         }
 
         [Fact]
-        public void TheBombMakerMakesBombsWhichEndTheAttemptOnContactAndVanishInTime()
+        public void TheBombMakerMakesBombsWhichEndTheAttemptOnContact()
         {
             // World 2, level 6: the bomb maker at 28 under the floor.
             Play(25);
@@ -213,17 +213,26 @@ namespace GalvaNia.Tests
             game.Do(() => made = Level.GameObjects.OfType<Bomb>().Count());
             game.FramesUntil(() => Level.GameObjects.OfType<Bomb>().Count() > made + 1);
 
-            Bomb first = Level.GameObjects.OfType<Bomb>().First();
-            game.FramesUntil(() => !first.IsActive);
-
-            Bomb bomb = null;
-            game.Do(() =>
-            {
-                bomb = Level.GameObjects.OfType<Bomb>().Last(b => b.IsActive);
-                Splitter.SetPosition(bomb.Position2D);
-            });
+            game.Do(() => Splitter.SetPosition(Level.GameObjects.OfType<Bomb>().Last().Position2D));
             game.FramesUntil(() => AtStart(Splitter));
             Assert.True(Level.CurrentTime < TimeSpan.FromSeconds(1));
+
+            ToMainMenu();
+        }
+
+        [Fact]
+        public void ABombVanishesAfterItsTimeAndThenEndsNoAttempt()
+        {
+            // A bomb set on tutorial 6's floor, at 20.
+            Play(5);
+            Bomb bomb = null;
+            game.Do(() => bomb = new Bomb(Level, new Vector3(20, 3, 0), "SphereHighPoly", "bomb", false, true));
+            game.FramesUntil(() => !bomb.IsActive);
+            Assert.DoesNotContain(bomb, Level.GameObjects);
+
+            Place(Splitter, bomb.Position.X, bomb.Position.Y + 1);
+            game.Frames(10);
+            Assert.False(AtStart(Splitter));
 
             ToMainMenu();
         }

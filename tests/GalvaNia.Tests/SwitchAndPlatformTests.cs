@@ -115,10 +115,13 @@ namespace GalvaNia.Tests
             game.Frames(20);
             Assert.True(gate.IsActivated);
 
-            game.Do(() => Level.Reset());
-            Assert.False(gate.IsActivated);
-            Assert.Equal(gate.StartPosition, gate.Position2D);
-            Assert.Equal(toggle.StartPosition, toggle.Position2D);
+            game.Do(() =>
+            {
+                Level.Reset();
+                Assert.False(gate.IsActivated);
+                Assert.Equal(gate.StartPosition, gate.Position2D);
+                Assert.Equal(toggle.StartPosition, toggle.Position2D);
+            });
 
             ToMainMenu();
         }
@@ -266,9 +269,12 @@ namespace GalvaNia.Tests
             game.FramesUntil(() => platform.Position.Y < platform.StartPosition.Y - 2);
             Assert.Equal(platform.Position.Y - 1.2f, platform.InstanceRef.Transform.Translation.Y, 3);
 
-            game.Do(() => Level.Reset());
-            Assert.Equal(platform.StartPosition, platform.Position2D);
-            Assert.True(platform.Body.IsStatic);
+            game.Do(() =>
+            {
+                Level.Reset();
+                Assert.Equal(platform.StartPosition, platform.Position2D);
+                Assert.True(platform.Body.IsStatic);
+            });
 
             ToMainMenu();
         }
