@@ -82,6 +82,49 @@ namespace GalvaNia
             SetUpCamera();
             this.CreateLevelBounds();
 
+            LinkObjects();
+            hud = new Hud(this);
+
+        }
+
+        /// <summary>
+        /// Builds a level from level data already in memory rather than loading it from content.
+        /// Unlike the file constructor it does not create speech text.
+        /// </summary>
+        public Level(ScreenManager screenManager, LevelData data)
+        {
+            this.modelManager = new InstancedModelManager(screenManager.Game.GraphicsDevice);
+            this._spr_font = AssetManager.GetFont("menufont");
+            this.content = screenManager.Game.Content;
+            this.screenManager = screenManager;
+            this.PhysicsSimulator = new PhysicsSimulator(new Vector2(0, -100f));
+            this.data = data;
+
+            // One tile type per data entry; tileprops must be set before LoadTile, because every
+            // Create method reads position, UID and texture from it.
+            tiles = new int[data.Tiles.Length];
+
+            for (int i = 0; i < data.Tiles.Length; i++)
+            {
+                tiles[i] = data.Tiles[i].Type;
+                this.tileprops = data.Tiles[i];
+                LoadTile(tiles[i]);
+
+            }
+ 
+            SetUpCamera();
+            this.CreateLevelBounds();
+            modelManager.UpdateMatrices();
+            LinkObjects();
+            hud = new Hud(this);
+        }
+
+        /// <summary>
+        /// Links each object to the objects its TargetIDs name, collects the objects that press
+        /// switches and hands them to the toggles.
+        /// </summary>
+        private void LinkObjects()
+        {
             //Create game object references here
             foreach (GameObject go in gameObjects)
             {
@@ -130,41 +173,6 @@ namespace GalvaNia
                 Toggle t = go as Toggle;
                 if (t != null) t.InitActivators(activators);
             }
-
-            hud = new Hud(this);
-
-        }
-
-        /// <summary>
-        /// Builds a level from level data already in memory rather than loading it from content.
-        /// Unlike the file constructor it does not link targets, collect activators or create
-        /// speech text, so toggles and targeted objects are not wired up on this path.
-        /// </summary>
-        public Level(ScreenManager screenManager, LevelData data)
-        {
-            this.modelManager = new InstancedModelManager(screenManager.Game.GraphicsDevice);
-            this._spr_font = AssetManager.GetFont("menufont");
-            this.content = screenManager.Game.Content;
-            this.screenManager = screenManager;
-            this.PhysicsSimulator = new PhysicsSimulator(new Vector2(0, -100f));
-            this.data = data;
-
-            // One tile type per data entry; tileprops must be set before LoadTile, because every
-            // Create method reads position, UID and texture from it.
-            tiles = new int[data.Tiles.Length];
-
-            for (int i = 0; i < data.Tiles.Length; i++)
-            {
-                tiles[i] = data.Tiles[i].Type;
-                this.tileprops = data.Tiles[i];
-                LoadTile(tiles[i]);
-
-            }
- 
-            SetUpCamera();
-            this.CreateLevelBounds();
-            modelManager.UpdateMatrices();
-            hud = new Hud(this);
         }
 
         private void LoadLevel()

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.IO;
 using System.Linq;
 using System.Runtime.ExceptionServices;
 using System.Threading;
@@ -66,8 +67,15 @@ namespace GalvaNia.Tests
         /// </summary>
         public readonly ManualResetEventSlim Exited = new ManualResetEventSlim();
 
+        /// <summary>
+        /// The tests' own data folder, so a test run leaves the player's saved progress as it was.
+        /// </summary>
+        readonly string dataHome = Path.Combine(Path.GetTempPath(), "GalvaNia.Tests." + Guid.NewGuid().ToString("N"));
+
         public GameFixture()
         {
+            // The storage stand-in keeps its folders under the user's data folder, XDG_DATA_HOME.
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", dataHome);
             using (ManualResetEventSlim started = new ManualResetEventSlim())
             {
                 gameThreadWork.Add(() =>
@@ -173,6 +181,8 @@ namespace GalvaNia.Tests
             Game.Exit();
             Exited.Wait(TimeSpan.FromSeconds(10));
             Game.Dispose();
+            if (Directory.Exists(dataHome))
+                Directory.Delete(dataHome, true);
         }
     }
 

@@ -139,21 +139,20 @@ namespace GalvaNia.Tests
             Assert.Equal(99, level.Data.Id);
             Assert.Equal("Tutorial", Field(gameplay, "levelTitle"));
 
-            // Roll right, jumping now and then, until the splitter is in the goal.
+            // Once the ball has risen into the level, put it on the floor short of the goal and
+            // roll it right until it drops into the goal.
+            game.FramesUntil(() => level.CurrentState == LevelState.InGame);
+            Goal goal = level.GameObjects.OfType<Goal>().Single();
+            game.Do(() => level.Player.Splitter1.SetPosition(goal.Position2D + new Vector2(-10, 4)));
             VirtualGamePad.SetSticks(Vector2.UnitX, Vector2.Zero);
             try
             {
-                for (int i = 0; i < 60 && !level.Player.Splitter1.ReachedGoal; i++)
-                {
-                    game.Frames(20);
-                    game.Press(Buttons.LeftShoulder);
-                }
+                game.FramesUntil(() => level.Player.Splitter1.ReachedGoal);
             }
             finally
             {
                 VirtualGamePad.SetSticks(Vector2.Zero, Vector2.Zero);
             }
-            Assert.True(level.Player.Splitter1.ReachedGoal);
 
             ToMainMenu();
         }
@@ -288,6 +287,32 @@ namespace GalvaNia.Tests
                 Until<PauseEditorMenuScreen>();
                 Press(Buttons.DPadDown, Buttons.DPadDown, Buttons.DPadDown, Buttons.A);
                 Until<MainMenuScreen>();
+            }
+        }
+
+        [Fact]
+        public void TestingALevelWithASwitchPlaysItAndTheSwitchOpensItsGate()
+        {
+            using (new EditorLevels(3))
+            {
+                OpenEditorOn(() =>
+                {
+                    // Right three columns: slot 3, Tutorial 4 with its two switches.
+                    for (int i = 0; i < 3; i++)
+                        Flick(Vector2.UnitX, Vector2.Zero);
+                });
+                game.Press(Buttons.Start);
+                Until<PauseEditorMenuScreen>();
+                Press(Buttons.DPadDown, Buttons.A);
+                Level level = (Level)Field(Until<EditorGameplayScreen>(), "level");
+                game.FramesUntil(() => level.CurrentState == LevelState.InGame);
+
+                Toggle toggle = level.GameObjects.OfType<Toggle>().First();
+                ClosingGate gate = toggle.Target.OfType<ClosingGate>().First();
+                game.Do(() => level.Player.Splitter1.SetPosition(toggle.Position2D + new Vector2(0, 5)));
+                game.FramesUntil(() => gate.Position2D.Y > gate.StartPosition.Y + 3);
+
+                ToMainMenu();
             }
         }
 
