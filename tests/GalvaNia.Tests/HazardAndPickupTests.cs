@@ -137,7 +137,7 @@ namespace GalvaNia.Tests
         [Fact]
         public void TheCannonCatchesTheSplitterTurnsWithTheStickAndFiresAlongItsAim()
         {
-            // World 1, level 8: the cannon sits in the floor at 30.6, with open sky up to the left.
+            // World 1, level 8: the cannon sits in the floor at 15.75, with open sky up to the left.
             Play(17);
             Cannon cannon = Level.GameObjects.OfType<Cannon>().Single(c => !(c is Goal));
 
