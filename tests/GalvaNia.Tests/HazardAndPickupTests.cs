@@ -170,6 +170,34 @@ namespace GalvaNia.Tests
         }
 
         [Fact]
+        public void TheCannonLeanedRightCarriesTheSplitterOverTheWallOnToTheGoal()
+        {
+            // World 1, level 8: the wall stands at 35, the goal at 79.6.
+            Play(17);
+            Cannon cannon = Level.GameObjects.OfType<Cannon>().Single(c => !(c is Goal));
+            Place(Splitter, cannon.Position.X, cannon.Position.Y + 1);
+            game.Frames(30);
+
+            VirtualGamePad.SetSticks(new Vector2(1, 0), Vector2.Zero);
+            game.FramesUntil(() =>
+            {
+                if (Splitter.CannonRotation > -0.08f)
+                    return false;
+                VirtualGamePad.SetSticks(Vector2.Zero, Vector2.Zero);
+                return true;
+            });
+            game.Frames(2);
+            game.Press(Buttons.LeftTrigger);
+            game.FramesUntil(() => Splitter.Position.Y < 5 && Splitter.Body.LinearVelocity.Y == 0);
+            Assert.True(Splitter.Position.X > 38.75f);
+
+            VirtualGamePad.SetSticks(new Vector2(1, 0), Vector2.Zero);
+            game.FramesUntil(() => Splitter.ReachedGoal);
+
+            ToMainMenu();
+        }
+
+        [Fact]
         public void TheAirLiftCarriesASmallHalfUp()
         {
             // World 2, level 7: the lift is two columns at 38.5 and 40.25, from 3.5 to 31.5 high.
@@ -207,13 +235,12 @@ namespace GalvaNia.Tests
         [Fact]
         public void TheBombMakerMakesBombsWhichEndTheAttemptOnContact()
         {
-            // World 2, level 6: the bomb maker at 28 under the floor.
+            // World 2, level 6: the bomb maker in the pit at 31.5 throws its bombs up over the path.
             Play(25);
-            int made = 0;
-            game.Do(() => made = Level.GameObjects.OfType<Bomb>().Count());
-            game.FramesUntil(() => Level.GameObjects.OfType<Bomb>().Count() > made + 1);
+            Bomb risen = null;
+            game.FramesUntil(() => (risen = Level.GameObjects.OfType<Bomb>().FirstOrDefault(b => b.Position.X > 26 && b.Position.X < 37 && b.Position.Y > 3)) != null);
 
-            game.Do(() => Splitter.SetPosition(Level.GameObjects.OfType<Bomb>().Last().Position2D));
+            game.Do(() => Splitter.SetPosition(risen.Position2D));
             game.FramesUntil(() => AtStart(Splitter));
             Assert.True(Level.CurrentTime < TimeSpan.FromSeconds(1));
 
