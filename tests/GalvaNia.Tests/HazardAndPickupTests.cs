@@ -235,10 +235,11 @@ namespace GalvaNia.Tests
         [Fact]
         public void TheBombMakerMakesBombsWhichEndTheAttemptOnContact()
         {
-            // World 2, level 6: the bomb maker in the pit at 31.5 throws its bombs up over the path.
+            // World 2, level 6: the bomb maker in the pit at 31.5 throws its bombs up out of the pit,
+            // over the floor's top at 1.75.
             Play(25);
             Bomb risen = null;
-            game.FramesUntil(() => (risen = Level.GameObjects.OfType<Bomb>().FirstOrDefault(b => b.Position.X > 26 && b.Position.X < 37 && b.Position.Y > 3)) != null);
+            game.FramesUntil(() => (risen = Level.GameObjects.OfType<Bomb>().FirstOrDefault(b => b.Position.X > 26 && b.Position.X < 37 && b.Position.Y > 1.75f)) != null);
 
             game.Do(() => Splitter.SetPosition(risen.Position2D));
             game.FramesUntil(() => AtStart(Splitter));
