@@ -90,6 +90,27 @@ namespace GalvaNia.Tests
             return Vector2.Distance(splitter.Body.Position, new Vector2(start.X, start.Y)) < 1;
         }
 
+        /// <summary>
+        /// Puts the splitter into the level's cannon and holds the left stick until the cannon has
+        /// turned as far as the given rotation (positive leans it left), then lets go.
+        /// </summary>
+        Cannon TurnCannon(float rotation)
+        {
+            Cannon cannon = Level.GameObjects.OfType<Cannon>().Single(c => !(c is Goal));
+            Place(Splitter, cannon.Position.X, cannon.Position.Y + 1);
+            game.Frames(30);
+            VirtualGamePad.SetSticks(new Vector2(-Math.Sign(rotation), 0), Vector2.Zero);
+            game.FramesUntil(() =>
+            {
+                if (Math.Abs(Splitter.CannonRotation) < Math.Abs(rotation))
+                    return false;
+                VirtualGamePad.SetSticks(Vector2.Zero, Vector2.Zero);
+                return true;
+            });
+            game.Frames(2);
+            return cannon;
+        }
+
         [Fact]
         public void TheSplitterPushesTheBoulderWhichRollsOnIntoThePit()
         {
@@ -139,19 +160,7 @@ namespace GalvaNia.Tests
         {
             // World 1, level 8: the cannon sits in the floor at 15.75, with open sky up to the left.
             Play(17);
-            Cannon cannon = Level.GameObjects.OfType<Cannon>().Single(c => !(c is Goal));
-
-            Place(Splitter, cannon.Position.X, cannon.Position.Y + 1);
-            game.Frames(30);
-            VirtualGamePad.SetSticks(new Vector2(-1, 0), Vector2.Zero);
-            game.FramesUntil(() =>
-            {
-                if (Splitter.CannonRotation < 0.1f)
-                    return false;
-                VirtualGamePad.SetSticks(Vector2.Zero, Vector2.Zero);
-                return true;
-            });
-            game.Frames(2);
+            Cannon cannon = TurnCannon(0.1f);
             Vector2 aim = cannon.cannonDirection;
             Assert.True(aim.X < 0);
 
@@ -174,19 +183,7 @@ namespace GalvaNia.Tests
         {
             // World 1, level 8: the wall stands at 35, the goal at 79.6.
             Play(17);
-            Cannon cannon = Level.GameObjects.OfType<Cannon>().Single(c => !(c is Goal));
-            Place(Splitter, cannon.Position.X, cannon.Position.Y + 1);
-            game.Frames(30);
-
-            VirtualGamePad.SetSticks(new Vector2(1, 0), Vector2.Zero);
-            game.FramesUntil(() =>
-            {
-                if (Splitter.CannonRotation > -0.08f)
-                    return false;
-                VirtualGamePad.SetSticks(Vector2.Zero, Vector2.Zero);
-                return true;
-            });
-            game.Frames(2);
+            TurnCannon(-0.08f);
             game.Press(Buttons.LeftTrigger);
             game.FramesUntil(() => Splitter.Position.Y < 5 && Splitter.Body.LinearVelocity.Y == 0);
             Assert.True(Splitter.Position.X > 38.75f);
