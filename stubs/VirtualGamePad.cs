@@ -8,7 +8,7 @@
 // Right stick              I up, J left, K down, L right
 // D-pad                    Home up, Delete left, End down, Page Down right
 // A, B, X, Y               Space, B, X, Y
-// Start, Back              Enter, Backspace
+// Start, Back              P, Backspace
 // Left, right shoulder     Q, E
 // Left, right trigger      1, 3
 // Left, right stick click  V, M
@@ -51,7 +51,7 @@ namespace GalvaNia
 
         static readonly Keys[] ButtonKeys =
         {
-            Keys.Space, Keys.B, Keys.X, Keys.Y, Keys.Back, Keys.Enter, Keys.V, Keys.M, Keys.Q, Keys.E,
+            Keys.Space, Keys.B, Keys.X, Keys.Y, Keys.Back, Keys.P, Keys.V, Keys.M, Keys.Q, Keys.E,
             Keys.Home, Keys.End, Keys.Delete, Keys.PageDown, Keys.D1, Keys.D3
         };
 
