@@ -70,6 +70,7 @@ namespace GalvaNia
             geoms[1] = GeomFactory.Instance.CreateRectangleGeom(level.PhysicsSimulator, body, 4, 1, new Vector2(0, -2), 0);
             geoms[1].RestitutionCoefficient = 0;
             geoms[1].FrictionCoefficient = 0;
+            geoms[1].OnCollision += OnCollision;
 
             geoms[2] = GeomFactory.Instance.CreateRectangleGeom(level.PhysicsSimulator, body, 2, 4, new Vector2(3, 0), 0);
             geoms[2].RestitutionCoefficient = 0;

@@ -38,9 +38,8 @@ namespace GalvaNia
                  (position - m_endPosition).Y < -.1f || (position - m_endPosition).Y > .1f))
             {
                 // Fixed per-frame step assuming 60 updates a second; e.g. a 200-unit travel with a
-                // 2-second move time gives 200/120 per frame. Only the whole Seconds part of the
-                // move time is used, so a sub-second time gives zero and divides by zero.
-                m_velocity = (m_endPosition - m_startPosition) / (m_timeToMove.Seconds * 60);
+                // 2-second move time gives 200/120 per frame.
+                m_velocity = (m_endPosition - m_startPosition) / ((float)m_timeToMove.TotalSeconds * 60);
                 position += m_velocity;
             }
             else
@@ -50,7 +49,7 @@ namespace GalvaNia
                 if ((position - m_startPosition).X < -.1f || (position - m_startPosition).X > .1f ||
                     (position - m_startPosition).Y < -.1f || (position - m_startPosition).Y > .1f)
                 {
-                    m_velocity = (m_startPosition - m_endPosition) / (m_timeToMove.Seconds * 60);
+                    m_velocity = (m_startPosition - m_endPosition) / ((float)m_timeToMove.TotalSeconds * 60);
                     position += m_velocity;
                 }
                 else

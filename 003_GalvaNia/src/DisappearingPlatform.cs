@@ -99,8 +99,11 @@ namespace GalvaNia
                 
                 geom = GeomFactory.Instance.CreateRectangleGeom(level.PhysicsSimulator, body, width, height);
                 body.IsStatic = isStatic;
-                // The new geometry needs the handler again; without it, contact with the shrunken
-                // platform would no longer restart shrinking.
+                // The new body and geometry take the constructor's settings again, and the handler;
+                // without it, contact with the shrunken platform would no longer restart shrinking.
+                body.IgnoreGravity = true;
+                geom.RestitutionCoefficient = 0f;
+                geom.FrictionCoefficient = 1.0f;
                 geom.OnCollision += OnCollision;
                 width -= RateOfChange;
                 height -= RateOfChange;
@@ -132,6 +135,9 @@ namespace GalvaNia
 
                     geom = GeomFactory.Instance.CreateRectangleGeom(level.PhysicsSimulator, body, width, height);
                     body.IsStatic = isStatic;
+                    body.IgnoreGravity = true;
+                    geom.RestitutionCoefficient = 0f;
+                    geom.FrictionCoefficient = 1.0f;
                     geom.OnCollision += OnCollision;
                 }
             }

@@ -134,9 +134,8 @@ namespace GalvaNia
             m_textureStrings.Add("redFilter");
             m_textureNumber = 0;
             m_maxTextureNum = m_textureStrings.Count - 1;
-            // The preview starts on the last name while m_textureNumber is 0, so the first
-            // right-shoulder press shows index 1, not index 0.
-            m_tempTexture = ScreenManager.Game.Content.Load<Texture2D>("textures/" + m_textureStrings[m_maxTextureNum]);
+            // The preview starts on index 0, and the first right-shoulder press shows index 1.
+            m_tempTexture = ScreenManager.Game.Content.Load<Texture2D>("textures/" + m_textureStrings[m_textureNumber]);
 
             #endregion
 

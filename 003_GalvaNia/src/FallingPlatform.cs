@@ -51,10 +51,8 @@ namespace GalvaNia
                 timeRemaining -= gameTime.ElapsedGameTime;
             }
 
-            // Seconds is the whole-seconds component, so this turns true only once the remaining
-            // time reaches minus one second; with a 0.01 s delay the fall comes about a second
-            // after the trigger.
-            if (timeRemaining.Seconds < 0)
+            // Turns true once the countdown has run out, 0.01 s after the trigger.
+            if (timeRemaining.TotalSeconds < 0)
             {
                 body.IsStatic = false;
                 isStatic = false;

@@ -37,12 +37,15 @@ namespace GalvaNia
                         break;
                     case PlatformState.MOVE_FROM_START:
                         if (m_timer >= m_timeToMove)
+                        {
                             m_platformState = PlatformState.IDLE;
+                            m_velocity = Vector3.Zero;
+                        }
                         else
                         {
                             // Recomputed on every update, using the same 60 per second step as
                             // MovingPlatform.
-                            m_velocity = (m_endPosition - m_startPosition) / (m_timeToMove.Seconds * 60);
+                            m_velocity = (m_endPosition - m_startPosition) / ((float)m_timeToMove.TotalSeconds * 60);
                             this.position += m_velocity;
                         }
 
@@ -56,8 +59,8 @@ namespace GalvaNia
             world = Matrix.Identity;
             world *= Matrix.CreateScale(scale);
             world.Translation = position;
-            // Carries touching splitters by this frame's velocity, not by a measured difference.
-            // Once the gate is idle, the last step is still applied.
+            // Carries touching splitters by this frame's velocity, not by a measured difference;
+            // zero once the gate is idle.
             if (geom.Collide(level.Player.Splitter1.Geom))
             {
                 level.Player.Splitter1.MoveOnMovingPlatform(new Vector2(m_velocity.X, m_velocity.Y));

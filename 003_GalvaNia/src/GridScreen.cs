@@ -68,14 +68,14 @@ namespace GalvaNia
 					currentPosition.X = 0;
 			}
 
-			if (input.IsLeftStickUp(ControllerIndex))
+			if (input.IsLeftStickDown(ControllerIndex))
 			{
 				currentPosition.Y++;
 				if (currentPosition.Y >= height)
 					currentPosition.Y = 0;
 			}
 
-			if (input.IsLeftStickDown(ControllerIndex))
+			if (input.IsLeftStickUp(ControllerIndex))
 			{
 				currentPosition.Y--;
 				if (currentPosition.Y < 0)
@@ -131,10 +131,10 @@ namespace GalvaNia
 			// menuEntries must hold at least width * height items or indexing throws. With the
 			// 10x10 grid used by LevelSelectMenuScreen this draws rows of 10 in selectedEntry
 			// order.
-			for (int laneY = 0; laneY < width; laneY++)
+			for (int laneY = 0; laneY < height; laneY++)
 			{
 				pos.X = offset.X;
-				for (int laneX = 0; laneX < height; laneX++)
+				for (int laneX = 0; laneX < width; laneX++)
 				{
 					// A null entry leaves a blank cell but still uses up its index.
 					if (menuEntries[index] != null)

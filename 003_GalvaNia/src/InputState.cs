@@ -283,12 +283,11 @@ namespace GalvaNia
         }
 
         /// <summary>
-        /// In XNA positive Y is stick up, so this reports a downward push and IsLeftStickDown
-        /// reports an upward one; the right stick checks follow the same rule.
+        /// In XNA positive Y is stick up; the right stick checks follow the same rule.
         /// </summary>
         public bool IsLeftStickUp(int i)
         {
-            if (CurrentGamePadStates[i].ThumbSticks.Left.Y < 0)
+            if (CurrentGamePadStates[i].ThumbSticks.Left.Y > 0)
                 return LastGamePadStates[i].ThumbSticks.Left.Y == 0;
 
             return false;
@@ -296,7 +295,7 @@ namespace GalvaNia
 
         public bool IsLeftStickDown(int i)
         {
-            if (CurrentGamePadStates[i].ThumbSticks.Left.Y > 0)
+            if (CurrentGamePadStates[i].ThumbSticks.Left.Y < 0)
                 return LastGamePadStates[i].ThumbSticks.Left.Y == 0;
 
             return false;
@@ -320,7 +319,7 @@ namespace GalvaNia
 
         public bool IsRightStickUp(int i)
         {
-            if (CurrentGamePadStates[i].ThumbSticks.Right.Y < 0)
+            if (CurrentGamePadStates[i].ThumbSticks.Right.Y > 0)
                 return LastGamePadStates[i].ThumbSticks.Right.Y == 0;
 
             return false;
@@ -328,7 +327,7 @@ namespace GalvaNia
 
         public bool IsRightStickDown(int i)
         {
-            if (CurrentGamePadStates[i].ThumbSticks.Right.Y > 0)
+            if (CurrentGamePadStates[i].ThumbSticks.Right.Y < 0)
                 return LastGamePadStates[i].ThumbSticks.Right.Y == 0;
 
             return false;

@@ -72,7 +72,13 @@ namespace GalvaNia
                    {
                        _StaticInstanceContainers[i].Add(si);
                        // Each array starts with 750 slots and Draw shrinks it to the current
-                       // count, so adding after a Draw can run past the end.
+                       // count, so it grows when an instance no longer fits.
+                       if (_StaticInstanceContainers[i].Count > _Transforms[i].Length)
+                       {
+                           Matrix[] ma = _Transforms[i];
+                           Array.Resize<Matrix>(ref ma, _StaticInstanceContainers[i].Count);
+                           _Transforms[i] = ma;
+                       }
                        _Transforms[i][_StaticInstanceContainers[i].Count - 1] = si.Transform;
                        b = true;
                        break;

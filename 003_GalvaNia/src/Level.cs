@@ -734,7 +734,7 @@ namespace GalvaNia
             newBlock.UID = tileprops.UID;
             newBlock.TargetID = tileprops.Target;
             newBlock.Position = tileprops.StartPosition;
-            newBlock.Position = tileprops.EndPosition;
+            newBlock.PositionB = tileprops.EndPosition;
         }
 
         private void CreateGoal(Vector2 position)
@@ -973,7 +973,7 @@ namespace GalvaNia
             newBlock.UID = tileprops.UID;
             newBlock.TargetID = tileprops.Target;
             newBlock.Position = tileprops.StartPosition;
-            newBlock.Position = tileprops.EndPosition;
+            newBlock.PositionB = tileprops.EndPosition;
         }
 
         /// <summary>
@@ -987,9 +987,8 @@ namespace GalvaNia
 
         public int Width
         {
-            // tiles is a one-dimensional array, and GetLength(1) on a one-dimensional array throws
-            // IndexOutOfRangeException.
-            get { return tiles.GetLength(1); }
+            // tiles is a one-dimensional array, so its one length serves as the width.
+            get { return tiles.GetLength(0); }
         }
 
         public int Height

@@ -126,9 +126,9 @@ namespace GalvaNia
             {
                 for (int i = 0; i < numLevels; i++)
                 {
-                    // Each world's row sits (w + 1) * 600 below gridPos, so world 0 starts one row
-                    // down.
-                    levels[i, w].Position = new Vector2(gridPos.X + i * 600, gridPos.Y + (w + 1) * 600);
+                    // Stages step 580 like their screenshots, and each world's row sits (w + 1) * 600
+                    // below gridPos, so world 0 starts one row down.
+                    levels[i, w].Position = new Vector2(gridPos.X + i * 580, gridPos.Y + (w + 1) * 600);
                 }
             }
 
@@ -307,9 +307,9 @@ namespace GalvaNia
             // draw the background and screenshots
             if (selectedEntry < numLevels)
             {
-                // Each frame eases 3% toward the target. The byte cast truncates, so a rising
-                // value stops at 222 (0.03 * 33 = 0.99 is dropped), while a falling one reaches 0.
-                grassFade = (byte)MathHelper.Lerp(grassFade, 255, 0.03f);
+                // Each frame eases 3% toward the target. A rising value is rounded up and a falling
+                // one truncated, so both reach their end (255 or 0).
+                grassFade = (byte)MathF.Ceiling(MathHelper.Lerp(grassFade, 255, 0.03f));
                 grassFade2 = (byte)MathHelper.Lerp(grassFade2, 0, 0.03f);
             }
             else
@@ -319,7 +319,7 @@ namespace GalvaNia
                 if (selectedEntry <= 19)
                 {
                     grassFade = (byte)MathHelper.Lerp(grassFade, 0, 0.03f);
-                    grassFade2 = (byte)MathHelper.Lerp(grassFade2, 255, 0.03f);
+                    grassFade2 = (byte)MathF.Ceiling(MathHelper.Lerp(grassFade2, 255, 0.03f));
                     lavaFade = (byte)MathHelper.Lerp(lavaFade, 0, 0.03f);
                 } 
                 else
@@ -327,7 +327,7 @@ namespace GalvaNia
                     if (selectedEntry <= 29)
                     {
                         grassFade2 = (byte)MathHelper.Lerp(grassFade2, 0, 0.03f);
-                        lavaFade = (byte)MathHelper.Lerp(lavaFade, 255, 0.03f);
+                        lavaFade = (byte)MathF.Ceiling(MathHelper.Lerp(lavaFade, 255, 0.03f));
                         iceFade = (byte)MathHelper.Lerp(iceFade, 0, 0.03f);
                     }
                     else
@@ -335,7 +335,7 @@ namespace GalvaNia
                         if (selectedEntry <= 39)
                         {
                             lavaFade = (byte)MathHelper.Lerp(lavaFade, 0, 0.03f);
-                            iceFade = (byte)MathHelper.Lerp(iceFade, 255, 0.03f);
+                            iceFade = (byte)MathF.Ceiling(MathHelper.Lerp(iceFade, 255, 0.03f));
                         }
                     }
                 }

@@ -35,7 +35,7 @@ namespace GalvaNia
             _kTitlePos = new Vector2(screenManager.GraphicsDevice.Viewport.Width / 2 - _kTitle.Width / 2, 10);
 
             Random lk_Random = new Random();
-            int li_Number = lk_Random.Next(1, 3);
+            int li_Number = lk_Random.Next(1, 4);
 
             switch (li_Number)
             {

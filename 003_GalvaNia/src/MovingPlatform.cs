@@ -137,15 +137,14 @@ namespace GalvaNia
                             if (m_oldState == PlatformState.MOVE_FROM_END)
                             {
                                 m_platformState = PlatformState.MOVE_FROM_START;
-                                // Step per update, assuming 60 updates per second and using only
-                                // the whole-seconds part of the move time. For example, start
-                                // (0,0), end (12,0) and 2 seconds give 0.1 per update.
-                                m_velocity = (m_endPosition - m_startPosition) / (m_timeToMove.Seconds * 60);
+                                // Step per update, assuming 60 updates per second. For example,
+                                // start (0,0), end (12,0) and 2 seconds give 0.1 per update.
+                                m_velocity = (m_endPosition - m_startPosition) / ((float)m_timeToMove.TotalSeconds * 60);
                             }
                             else
                             {
                                 m_platformState = PlatformState.MOVE_FROM_END;
-                                m_velocity = (m_startPosition - m_endPosition) / (m_timeToMove.Seconds * 60);
+                                m_velocity = (m_startPosition - m_endPosition) / ((float)m_timeToMove.TotalSeconds * 60);
                             }
 
                             m_timer = TimeSpan.Zero;

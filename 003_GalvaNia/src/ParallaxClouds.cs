@@ -157,9 +157,8 @@ namespace GalvaNia
 
                 // Depth follows scale, so the FrontToBack sort orders clouds by size.
                 float layerDepth = MathHelper.Clamp(iScale, .1f, .9f);
-                 // vec_Origin holds the centre of the last texture loaded in the constructor, and
-                 // every cloud uses it.
-                 sb.Draw(tex_clouds[i], vec_cloudsPos[i], null, new Color(Color.White, transitionAlpha), 0.0f, vec_Origin, iScale,SpriteEffects.None, layerDepth);
+                 // Each cloud turns about the centre of its own texture.
+                 sb.Draw(tex_clouds[i], vec_cloudsPos[i], null, new Color(Color.White, transitionAlpha), 0.0f, Global.GetTextureOrigin(tex_clouds[i]), iScale,SpriteEffects.None, layerDepth);
             }
 
             sb.End();

@@ -78,8 +78,8 @@ namespace GalvaNia
         {
             // this simplified solution assumes our camera is always looking at object's center
             Vector3 position = Vector3.Negate(cam.View.Translation);
-            // Shrinks with camera distance: Z 50 gives 0.5 and Z 100 gives 0.
-            float scale = 1.0f - MathHelper.Clamp(position.Z / 100, 0, 8);
+            // Shrinks with camera distance: Z 50 gives 0.5, and Z 100 or more gives 0.
+            float scale = 1.0f - MathHelper.Clamp(position.Z / 100, 0, 1);
             screenManager.SpriteBatch.Begin();
             foreach (Particle2D p in _particles)
             {

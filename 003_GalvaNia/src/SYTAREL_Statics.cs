@@ -154,7 +154,7 @@ namespace GalvaNia
                     string containerName = "GooglySave";
 
                     //Open the actual storage item (named Googly)
-                    StorageContainer container = device.OpenContainer("Googly");
+                    using StorageContainer container = device.OpenContainer("Googly");
 
                     // Get the path of the save game that we are working on
                     string F = Path.Combine(container.Path, containerName);
@@ -208,14 +208,14 @@ namespace GalvaNia
                     string containerName = "GooglySave";
 
                     //Open the actual storage item (named Googly)
-                    StorageContainer container = device.OpenContainer("Googly");
+                    using StorageContainer container = device.OpenContainer("Googly");
 
                     // Get the path of the save game that we are working on
                     string F = Path.Combine(container.Path, containerName);
 
 
-                    // Open the file
-                    FileStream fileStream = File.Open(F, FileMode.Create);
+                    // Open the file; using closes it also when writing throws.
+                    using FileStream fileStream = File.Open(F, FileMode.Create);
 
                     // Write the data to the file
                     XmlSerializer serializer = new XmlSerializer(typeof(GooglySave));

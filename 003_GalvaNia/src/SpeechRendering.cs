@@ -219,9 +219,9 @@ namespace GalvaNia
                 if (IsActive)
                 {
                     // Follows before the close test, so the bubble tracks its target on the frame
-                    // it closes.
+                    // it closes. A bubble FollowObject has switched off skips the test and stays off.
                     FollowObject();
-                    if (hasClosed == false)
+                    if (isActive && hasClosed == false)
                     {
                         isActive = !GetCondition(closeCondition);
                     }
@@ -234,6 +234,8 @@ namespace GalvaNia
                         // as openPosition but keeps the last followed spot once FollowObject has
                         // run.
                         isActive = GetCondition(openCondition);
+                        if (isActive)
+                            FollowObject();
                     }
                 }
             }
@@ -409,7 +411,7 @@ namespace GalvaNia
             Vector2 position2D = new Vector2(screenPosition.X, screenPosition.Y);
 
             Vector2 textOrigin = Hud.GetTextOrigin(font, text);
-            Vector2 textMeasure = Fonts.HudFont.MeasureString(text);
+            Vector2 textMeasure = font.MeasureString(text);
 
             int width = (int)textMeasure.X + 20;
             int height = (int)textMeasure.Y + 20;

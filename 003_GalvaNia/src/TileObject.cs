@@ -126,9 +126,8 @@ namespace GalvaNia
             texture = AssetManager.GetTexture(editorObject.TextureName);
             textureString = editorObject.TextureName;
             scale = editorObject.Scale;
-            // Assigning the field directly leaves position3D at zero. The world translation stays
-            // at the origin until Position or Position3D is set and SetupMatrix runs again.
-            this.position = position;
+            // The setter places both the 2D and the 3D position, so the world matrix starts there.
+            Position = position;
             targetid = new List<int>();
             SetupMatrix();
         }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework;
@@ -102,10 +103,16 @@ namespace GalvaNia.Tests
             game.FramesUntil(() => game.Screens.GetScreens()[^1] is GameplayScreen);
             game.Frames(30);
 
+            SpeechRendering split = ((List<SpeechRendering>)typeof(Level).GetField("textRenders", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Level))[0];
+            Assert.True(split.IsActive);
             VirtualGamePad.SetSticks(new Vector2(-1, 0), new Vector2(1, 0));
             game.Frames(3);
             VirtualGamePad.SetSticks(Vector2.Zero, Vector2.Zero);
             Assert.True(Level.Player.IsSplit);
+
+            // Its bubble for the joined ball stays off while the halves are apart.
+            for (int i = 0; i < 2; i++)
+                game.Do(() => Assert.False(split.IsActive));
 
             // The halves roll back together while A is held: touching, they join.
             VirtualGamePad.SetSticks(new Vector2(1, 0), new Vector2(-1, 0));

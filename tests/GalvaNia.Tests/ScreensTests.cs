@@ -343,19 +343,26 @@ namespace GalvaNia.Tests
                 EditorScreen editor = OpenEditorOn(() => Flick(Vector2.UnitY, Vector2.Zero));
                 Assert.Equal((90, "Level 90"), (EditorScreen.Data.Id, EditorScreen.Data.Name));
 
-                // A floor under a splitter, saved, then tested.
+                // A floor under a splitter, and a boulder two tiles on, saved, then tested.
                 game.Press(Buttons.A);
                 Press(Buttons.DPadUp);
                 Flick(Vector2.Zero, Vector2.UnitX);
+                Flick(Vector2.Zero, Vector2.UnitX);
+                game.Press(Buttons.A);
+                Press(Buttons.DPadRight, Buttons.DPadRight);
                 Flick(Vector2.Zero, Vector2.UnitX);
                 game.Press(Buttons.A);
                 game.Press(Buttons.Start);
                 Until<PauseEditorMenuScreen>();
                 Press(Buttons.DPadDown, Buttons.DPadDown, Buttons.A, Buttons.DPadUp, Buttons.A);
                 Assert.True(File.Exists(levels.File(90)));
-                Assert.Equal(new[] { "Grass2", "bigtiger" }, EditorScreen.Data.Tiles.Select(t => t.TextureString));
+                Assert.Equal(new[] { "Grass2", "bigtiger", "lavarock" }, EditorScreen.Data.Tiles.Select(t => t.TextureString));
                 EditorGameplayScreen test = Until<EditorGameplayScreen>();
                 Assert.Equal("Level 90", Field(test, "levelTitle"));
+                Boulder boulder = ((Level)Field(test, "level")).GameObjects.OfType<Boulder>().Single();
+                // It starts where it was placed, not at its end position, the origin.
+                Assert.Equal(new Vector2(7, 3.5f), boulder.StartPosition);
+                Assert.True(boulder.Position.X > 5);
                 game.Frames(30);
 
                 ToMainMenu();

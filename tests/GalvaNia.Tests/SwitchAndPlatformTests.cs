@@ -242,12 +242,17 @@ namespace GalvaNia.Tests
             DisappearingPlatform platform = Level.GameObjects.OfType<DisappearingPlatform>().First();
 
             Place(Splitter, platform.Position.X, platform.Position.Y + 4.5f);
+            game.FramesUntil(() => platform.Scale < 0.9f);
+            // The bodies it is rebuilt with keep its settings.
+            Assert.True(platform.Body.IgnoreGravity);
+            Assert.Equal(1.0f, platform.Geom.FrictionCoefficient);
             game.FramesUntil(() => !platform.Geom.CollisionResponseEnabled);
             Assert.True(platform.Scale < 0.06f);
             Assert.True(platform.InstanceRef.Transform.M11 < 0.5f);
 
             game.FramesUntil(() => platform.Scale == 1 && platform.Geom.CollisionResponseEnabled);
             Assert.Equal(7.8f, platform.InstanceRef.Transform.M11, 3);
+            Assert.True(platform.Body.IgnoreGravity);
 
             ToMainMenu();
         }
@@ -264,7 +269,7 @@ namespace GalvaNia.Tests
             game.FramesUntil(() => (bool)Field(platform, "hasTriggered"));
             game.Do(() => touched = Level.CurrentTime);
             game.FramesUntil(() => !platform.Body.IsStatic);
-            Assert.True(Level.CurrentTime - touched > TimeSpan.FromSeconds(0.9));
+            Assert.True(Level.CurrentTime - touched < TimeSpan.FromSeconds(0.5));
 
             game.FramesUntil(() => platform.Position.Y < platform.StartPosition.Y - 2);
             Assert.Equal(platform.Position.Y - 1.2f, platform.InstanceRef.Transform.Translation.Y, 3);
@@ -379,6 +384,14 @@ namespace GalvaNia.Tests
                 Assert.Contains(instances, i => i.ModelString == models[tile.Type] && i.Transform.Translation == drawn);
                 Assert.DoesNotContain(Level.GameObjects, g => g.Position == tile.StartPosition);
             }
+
+            // A group drawn already takes one more instance.
+            game.Do(() =>
+            {
+                StaticInstance drawn = instances[0];
+                Level.modelManager.AddNewInstance(new StaticInstance(Vector3.Zero, drawn.Texture) { ModelString = drawn.ModelString });
+            });
+            game.Frames(2);
 
             ToMainMenu();
         }
