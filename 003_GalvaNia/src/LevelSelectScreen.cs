@@ -126,8 +126,8 @@ namespace GalvaNia
             {
                 for (int i = 0; i < numLevels; i++)
                 {
-                    // Stages step 580 like their screenshots, and each world's row sits (w + 1) * 600
-                    // below gridPos, so world 0 starts one row down.
+                    // Stages step 580 like their screenshots, and each world's row sits
+                    // (w + 1) * 600 below gridPos, so world 0 starts one row down.
                     levels[i, w].Position = new Vector2(gridPos.X + i * 580, gridPos.Y + (w + 1) * 600);
                 }
             }

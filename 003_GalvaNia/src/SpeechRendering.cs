@@ -219,7 +219,8 @@ namespace GalvaNia
                 if (IsActive)
                 {
                     // Follows before the close test, so the bubble tracks its target on the frame
-                    // it closes. A bubble FollowObject has switched off skips the test and stays off.
+                    // it closes. A bubble FollowObject has switched off skips the test and stays
+                    // off.
                     FollowObject();
                     if (isActive && hasClosed == false)
                     {
