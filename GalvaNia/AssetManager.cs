@@ -50,11 +50,9 @@ namespace GalvaNia
             if (TextureMap.ContainsKey(path))
                 return TextureMap[path];
 
-            Texture2D tex = null;
-
             // For example "resume-OFF" loads "Textures\resume-OFF". If Load throws, nothing is
             // cached, so the next call tries again.
-            tex = content.Load<Texture2D>("Textures\\" + path);
+            Texture2D tex = content.Load<Texture2D>("Textures\\" + path);
 
             TextureMap[path] = tex;
 
@@ -67,9 +65,7 @@ namespace GalvaNia
             if (ShaderMap.ContainsKey(path))
                 return ShaderMap[path];
 
-            Effect eff = null;
-
-            eff = content.Load<Effect>("Effects\\" + path);
+            Effect eff = content.Load<Effect>("Effects\\" + path);
 
             ShaderMap[path] = eff;
 
@@ -82,9 +78,7 @@ namespace GalvaNia
             if (FontMap.ContainsKey(path))
                 return FontMap[path];
 
-            SpriteFont font = null;
-
-            font = content.Load<SpriteFont>("Fonts\\" + path);
+            SpriteFont font = content.Load<SpriteFont>("Fonts\\" + path);
 
             FontMap[path] = font;
 
@@ -97,9 +91,7 @@ namespace GalvaNia
             if (ModelMap.ContainsKey(path))
                 return ModelMap[path];
 
-            Model model = null;
-
-            model = content.Load<Model>("Meshes\\" + path);
+            Model model = content.Load<Model>("Meshes\\" + path);
 
             ModelMap[path] = model;
 
@@ -115,9 +107,7 @@ namespace GalvaNia
             if (InstModelMap.ContainsKey(path))
                 return InstModelMap[path];
 
-            InstancedModel model = null;
-
-            model = content.Load<InstancedModel>("Meshes\\" + path);
+            InstancedModel model = content.Load<InstancedModel>("Meshes\\" + path);
 
             InstModelMap[path] = model;
 

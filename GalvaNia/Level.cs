@@ -182,15 +182,11 @@ namespace GalvaNia
             data = content.Load<LevelData>("Levels/" + this.fileName);
             tiles = new int[data.Tiles.Length];
 
-            int col = 0;
-
             for (int i = 0; i < data.Tiles.Length; i++)
             {
                 tiles[i] = data.Tiles[i].Type;
                 this.tileprops = data.Tiles[i];
                 LoadTile(tiles[i]);
-                // col is counted here but nothing reads it.
-                col++;
 
             }
             if (data.Speech != null)
@@ -942,25 +938,24 @@ namespace GalvaNia
             // The drawn icicle is lowered 8 units from the file position while the physics body
             // uses the unshifted position, which keeps the two visually aligned.
             realPosition.Y -= 8;
-            Icycle Icy = new Icycle(this, position, "SphereHighPoly", tileprops.TextureString, true, true);
-            Icy.Tile = TileCollision.FallingPlatform;
-            Icy.UID = tileprops.UID;
-            Icy.TargetID = tileprops.Target;
-            Icy.InstanceRef = new StaticInstance(realPosition, AssetManager.GetTexture("ice1"));
+            Icycle icicle = new Icycle(this, position, "SphereHighPoly", tileprops.TextureString, true, true);
+            icicle.Tile = TileCollision.FallingPlatform;
+            icicle.UID = tileprops.UID;
+            icicle.TargetID = tileprops.Target;
+            icicle.InstanceRef = new StaticInstance(realPosition, AssetManager.GetTexture("ice1"));
             // Next(0, 3) returns 0, 1 or 2, so each of the three cases below is reachable and
             // ModelString is always set.
-            int rand = rnd.Next(0, 3);
-            switch (rand)
+            switch (rnd.Next(0, 3))
             {
-                case 0: Icy.InstanceRef.ModelString = "icicle1";
+                case 0: icicle.InstanceRef.ModelString = "icicle1";
                     break;
-                case 1: Icy.InstanceRef.ModelString = "icicle2";
+                case 1: icicle.InstanceRef.ModelString = "icicle2";
                     break;
-                case 2: Icy.InstanceRef.ModelString = "icicle3";
+                case 2: icicle.InstanceRef.ModelString = "icicle3";
                     break;
             }
 
-            modelManager.AddNewInstance(Icy.InstanceRef);
+            modelManager.AddNewInstance(icicle.InstanceRef);
         }
         private void CreateLavaBoulder(Vector2 position)
         {
@@ -1027,10 +1022,9 @@ namespace GalvaNia
             if (!this.Player.Splitter1.ReachedGoal)
             //Prevents updates if they have already reached the end
             {
-                int _i;
-                for (_i = 0; _i < gameObjects.Count; _i++)
+                for (int i = 0; i < gameObjects.Count; i++)
                 {
-                    gameObjects[_i].Update(gameTime);
+                    gameObjects[i].Update(gameTime);
                 }
             }
             else
@@ -1054,40 +1048,38 @@ namespace GalvaNia
 
             //updates the text renderings
             
-            {int _i;
-                for (_i = 0; _i < textRenders.Count; _i++)
-                {
-                    textRenders[_i].Update(gameTime);
-                }
-
-                //Physics simulator update
-                PhysicsSimulator.Update(((float)(gameTime.ElapsedGameTime.Milliseconds* 0.001f)));
-
-                switch (currentState)
-                {
-                    case LevelState.Intro:
-                        break;
-
-                    case LevelState.InGame:
-                        // The level timer runs only while in game, not during the intro or after
-                        // finishing.
-                        currentTime += gameTime.ElapsedGameTime;
-                        // Constantly check to see if the player is out of bounds.
-                        if (this.Player.IsOutOfBounds(bounds))
-                        {
-                            // Leaving the padded bounds resets the whole level rather than just
-                            // the player.
-                            this.Reset();
-                        }
-                        break;
-
-                    case LevelState.Finish:
-                        break;
-                }
-
-                UpdateCameraChaseTarget();
-                camera.Update(gameTime);
+            for (int i = 0; i < textRenders.Count; i++)
+            {
+                textRenders[i].Update(gameTime);
             }
+
+            //Physics simulator update
+            PhysicsSimulator.Update(gameTime.ElapsedGameTime.Milliseconds * 0.001f);
+
+            switch (currentState)
+            {
+                case LevelState.Intro:
+                    break;
+
+                case LevelState.InGame:
+                    // The level timer runs only while in game, not during the intro or after
+                    // finishing.
+                    currentTime += gameTime.ElapsedGameTime;
+                    // Constantly check to see if the player is out of bounds.
+                    if (this.Player.IsOutOfBounds(bounds))
+                    {
+                        // Leaving the padded bounds resets the whole level rather than just
+                        // the player.
+                        this.Reset();
+                    }
+                    break;
+
+                case LevelState.Finish:
+                    break;
+            }
+
+            UpdateCameraChaseTarget();
+            camera.Update(gameTime);
         }
         void UpdateCameraChaseTarget()
         {
@@ -1148,7 +1140,7 @@ namespace GalvaNia
                 case LevelState.Intro:
                     // A press of A by the controlling pad starts play; other input is ignored
                     // during the intro.
-                    if (input.IsButtonPressed(Buttons.A, this.Player.pI)) currentState = LevelState.InGame;
+                    if (input.IsButtonPressed(Buttons.A, this.Player.ControllerIndex)) currentState = LevelState.InGame;
                     break;
                 case LevelState.InGame:
                     this.Player.HandleInput(input);
@@ -1175,10 +1167,9 @@ namespace GalvaNia
             }
 
             //Render all the game objects
-            int _i;
-            for (_i = 0; _i < gameObjects.Count; _i++)
+            for (int i = 0; i < gameObjects.Count; i++)
             {
-                gameObjects[_i].Draw();
+                gameObjects[i].Draw();
             }
 
             modelManager.Draw(camera.View, camera.Projection);
@@ -1205,8 +1196,7 @@ namespace GalvaNia
                 // Counts down in milliseconds, so Notificationtime is in milliseconds. The message
                 // shows until it reaches zero or below, and the drop can go past zero.
                 Notificationtime -= gameTime.ElapsedGameTime.Milliseconds;
-                String Word = "The Space here is too small to Merge!";
-                DrawOutlinedText(spriteBatch, _spr_font, Word, 320, 410, Color.Orange, Color.Black);
+                DrawOutlinedText(spriteBatch, _spr_font, "The Space here is too small to Merge!", 320, 410, Color.Orange, Color.Black);
             }
 
 
@@ -1267,7 +1257,7 @@ namespace GalvaNia
             LoadingScreen.Load(
                 this.ScreenManager,
                 true,
-                (PlayerIndex)this.Player.pI,
+                (PlayerIndex)this.Player.ControllerIndex,
                 new GameplayScreen(Global.LevelId.ToString()));
         }
 

@@ -51,7 +51,7 @@ namespace GalvaNia
         }
         private PlayerIndex playerIndex = SYTAREL_Statics.playerOne;					// Which player is this (used for input)?
 
-        public int pI
+        public int ControllerIndex
         {
             get { return (int)playerIndex; }										// A shortcut to get the player index as an integer
         }
@@ -78,8 +78,8 @@ namespace GalvaNia
         /// <summary>
         /// Zero, so the cooldown below ends on the first update after a split or a rejoin.
         /// </summary>
-        private TimeSpan SplitTime = TimeSpan.FromSeconds(0);						// How recently the player split
-        private TimeSpan timeTillSplit = TimeSpan.FromSeconds(0);					// Time from 0-SplitTime, used such that players can't split too often
+        private TimeSpan SplitTime = TimeSpan.Zero;						// How recently the player split
+        private TimeSpan timeTillSplit = TimeSpan.Zero;					// Time from 0-SplitTime, used such that players can't split too often
         private bool canSplit = true;												// Can the player split?
 
         public int CoinsCollected							// How many coins has the player collected?
@@ -160,7 +160,7 @@ namespace GalvaNia
                 // zero, this is true on the next update.
                 if (timeTillSplit.Seconds >= SplitTime.Seconds)
                 {
-                    timeTillSplit = TimeSpan.FromSeconds(0);
+                    timeTillSplit = TimeSpan.Zero;
                     canSplit = true;
                 }
             }
@@ -220,7 +220,7 @@ namespace GalvaNia
 
                 // Rejoin is checked only while split, so the same button cannot immediately undo a
                 // split in the same branch. The keyboard always reads index 0.
-                if (input.IsButtonDown(Buttons.A, pI) || input.IsKeyPressed(Keys.Enter, 0))
+                if (input.IsButtonDown(Buttons.A, ControllerIndex) || input.IsKeyPressed(Keys.Enter, 0))
                 {												// You got the rejoin command.
                     Rejoin();
                 }
@@ -234,7 +234,7 @@ namespace GalvaNia
                 {			// At this level, you can force split/ rejoin.
                     // Triggers when the left stick is pushed left and the right stick is pushed
                     // right at the same time. A and Right are the keyboard equivalent.
-                    if ((input.GetLeftThumbStick(pI).X < -.5f && input.GetRightThumbStick(pI).X > .5f) || (input.IsKeyDown(Keys.A, 0) && input.IsKeyDown(Keys.Right, 0)))
+                    if ((input.GetLeftThumbStick(ControllerIndex).X < -.5f && input.GetRightThumbStick(ControllerIndex).X > .5f) || (input.IsKeyDown(Keys.A, 0) && input.IsKeyDown(Keys.Right, 0)))
                     {
                         Split();
                     }
@@ -350,7 +350,7 @@ namespace GalvaNia
         /// </summary>
         public void Reset()
         {
-            this.timeTillSplit = TimeSpan.FromSeconds(0);
+            this.timeTillSplit = TimeSpan.Zero;
             this.isSplit = false;
             this.canSplit = true;
 

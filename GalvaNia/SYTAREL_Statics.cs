@@ -44,7 +44,7 @@ namespace GalvaNia
         {
             // All four pads are checked with no early exit, so if several press A or Start on the
             // same frame the highest-numbered one becomes player one.
-            for (PlayerIndex p = (PlayerIndex)0; p <= PlayerIndex.Four; p++)
+            for (PlayerIndex p = PlayerIndex.One; p <= PlayerIndex.Four; p++)
             {
                 GamePadState padState = GamePad.GetState(p);
 
@@ -151,16 +151,16 @@ namespace GalvaNia
                 {
                     // The container name "Googly" and the file name here must match the ones in
                     // DoSaveGame, or saves and loads miss each other.
-                    string containerName = "GooglySave";
+                    string fileName = "GooglySave";
 
                     //Open the actual storage item (named Googly)
                     using StorageContainer container = device.OpenContainer("Googly");
 
                     // Get the path of the save game that we are working on
-                    string F = Path.Combine(container.Path, containerName);
+                    string filePath = Path.Combine(container.Path, fileName);
 
                     // Check to see whether the save exists
-                    if (!File.Exists(F))
+                    if (!File.Exists(filePath))
                     {
                         // If not, we don't need to continue
                         return;
@@ -169,7 +169,7 @@ namespace GalvaNia
                     // Open the file
                     // using closes it also when a damaged file makes Deserialize throw; left open,
                     // its lock would make the next DoSaveGame fail.
-                    using FileStream fileStream = File.Open(F, FileMode.Open, FileAccess.Read);
+                    using FileStream fileStream = File.Open(filePath, FileMode.Open, FileAccess.Read);
 
                     // Read the data from the file
                     XmlSerializer serializer = new XmlSerializer(typeof(GooglySave));
@@ -205,17 +205,17 @@ namespace GalvaNia
                 // so callers cannot tell whether the save happened.
                 if (device != null && device.IsConnected && result.IsCompleted)
                 {
-                    string containerName = "GooglySave";
+                    string fileName = "GooglySave";
 
                     //Open the actual storage item (named Googly)
                     using StorageContainer container = device.OpenContainer("Googly");
 
                     // Get the path of the save game that we are working on
-                    string F = Path.Combine(container.Path, containerName);
+                    string filePath = Path.Combine(container.Path, fileName);
 
 
                     // Open the file; using closes it also when writing throws.
-                    using FileStream fileStream = File.Open(F, FileMode.Create);
+                    using FileStream fileStream = File.Open(filePath, FileMode.Create);
 
                     // Write the data to the file
                     XmlSerializer serializer = new XmlSerializer(typeof(GooglySave));

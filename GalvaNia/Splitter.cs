@@ -319,10 +319,9 @@ namespace GalvaNia
         /// </summary>
         public bool CanJump()
         {
-            List<GeomPointPair> list;
             Vector2 end = new Vector2(Position2D.X, Position2D.Y - 5);
             
-            list = RayHelper.LineSegmentAllGeomsIntersect(Position2D, end, level.PhysicsSimulator, false);
+            List<GeomPointPair> list = RayHelper.LineSegmentAllGeomsIntersect(Position2D, end, level.PhysicsSimulator, false);
 
             if (list.Count > 1)
             {
@@ -350,10 +349,9 @@ namespace GalvaNia
         public bool OnIce()
         {
 
-            List<GeomPointPair> list;
             Vector2 end = new Vector2(Position2D.X, Position2D.Y - BigMovement);
 
-            list = RayHelper.LineSegmentAllGeomsIntersect(Position2D, end, level.PhysicsSimulator, false);
+            List<GeomPointPair> list = RayHelper.LineSegmentAllGeomsIntersect(Position2D, end, level.PhysicsSimulator, false);
 
             foreach (GeomPointPair geomPointPair in list)
             {
@@ -706,8 +704,7 @@ namespace GalvaNia
             fireParticles.AddParticle(adjust, Vector3.Zero);
             if (yowch)
             {
-                Vector2 jump;
-                jump = new Vector2();
+                Vector2 jump = new Vector2();
                 Random random = new Random();
                 // Next's upper bound is exclusive: Y is 3 to 5 and X is -1 or 0, so the hop never
                 // pushes right.
