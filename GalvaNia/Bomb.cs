@@ -38,7 +38,7 @@ namespace GalvaNia
             }
             // The timer counts down whether or not the bomb is touched; it reaches zero after five
             // seconds.
-            if (timeRemaining < TimeSpan.FromSeconds(0))
+            if (timeRemaining < TimeSpan.Zero)
             {
                 Explode();
             }

@@ -30,7 +30,7 @@ namespace GalvaNia
             // A second 4x2 rectangle on the same body, centred 2 units below its origin. It is
             // added to the simulator separately.
             Geom overspawner = GeomFactory.Instance.CreateRectangleGeom(this.body,
-                            4.0f * 1, 2.0f, new Vector2(0.0f, -2.0f), 0);
+                            4.0f, 2.0f, new Vector2(0.0f, -2.0f), 0);
             level.PhysicsSimulator.Add(overspawner);
 
             timeRemaining = TimeUntilSpawn;
@@ -43,7 +43,7 @@ namespace GalvaNia
             timeRemaining -= gameTime.ElapsedGameTime;
             // A bomb spawns only once the countdown is below zero. Any overshoot is dropped on
             // reset, so spawns are at least one second apart.
-            if (timeRemaining < TimeSpan.FromSeconds(0))
+            if (timeRemaining < TimeSpan.Zero)
             {
                 SpawnBomb();
                 timeRemaining = TimeUntilSpawn;

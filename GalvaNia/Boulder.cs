@@ -12,12 +12,12 @@ namespace GalvaNia
     class Boulder : GameObject
     {
 
-        public Boulder(Level level, string modelName, Vector3 position, string bouldertexture)
+        public Boulder(Level level, string modelName, Vector3 position, string textureName)
             : base(level, modelName, position, true, false)
         {
             Scale = 4f;
             mass = 20;
-            texture = AssetManager.GetTexture(bouldertexture);
+            texture = AssetManager.GetTexture(textureName);
             // Radius 7 with 50 edge vertices.
             CreateCircleBody(7, mass, 50);
 

@@ -20,11 +20,11 @@ namespace GalvaNia
                     Vector3 endpos, 
                     float waittime,
                     float movetime, 
-                    string model,
-                    string texture,
+                    string modelName,
+                    string textureName,
                     bool isActive, 
                     bool isStatic)
-            : base(level, startpos, endpos, waittime, movetime, model, texture, isActive, isStatic)
+            : base(level, startpos, endpos, waittime, movetime, modelName, textureName, isActive, isStatic)
         {
             scale = .95f;
             position.Z -= 20f;

@@ -33,8 +33,8 @@ namespace GalvaNia
             texture = AssetManager.GetTexture(textureName);
             model = AssetManager.GetModel(modelName);
 
-            width = 4.0f;
-            height = 4.0f;
+            width = Width;
+            height = Height;
             // mass is never set here, so the rebuilt bodies in Shrink and Grow use whatever value
             // the base class left in it.
             CreateRectangleBody(width, height, 1.0f, 1.0f);
@@ -63,15 +63,15 @@ namespace GalvaNia
                 currentTime -= gameTime.ElapsedGameTime;
                 // Once it hits zero it stays clamped there, so Grow runs every frame until full
                 // size is restored.
-                if (currentTime < TimeSpan.FromSeconds(0.0f))
+                if (currentTime < TimeSpan.Zero)
                 {
-                    currentTime = TimeSpan.FromSeconds(0.0f);
+                    currentTime = TimeSpan.Zero;
                     Grow();
                 }
             }
 
             // Keeps the drawn model in step with the collision size; 4.0 maps to scale 1.
-            scale = width / 4.0f;
+            scale = width / Width;
             UpdateWorldPosition();
             // The instance the level draws it with shrinks and grows with it.
             InstanceRef.SetNewMatrix(Matrix.CreateScale(7.8f) * Matrix.CreateTranslation(new Vector3(0, -1.2f, 0)) * world);
@@ -118,7 +118,7 @@ namespace GalvaNia
         }
         private void Grow()
         {
-            if (width  < 4.0f && height < 4.0f)
+            if (width  < Width && height < Height)
             {
                 width += RateOfChange;
                 height += RateOfChange;
@@ -143,8 +143,8 @@ namespace GalvaNia
             }
             else
             {
-                width = 4.0f;
-                height = 4.0f;
+                width = Width;
+                height = Height;
                 wasTouched = false;
                 // Putting the timer back to timeToRespawn stops the regrow branch until the next
                 // touch.

@@ -106,14 +106,14 @@ namespace GalvaNia
                 Matrix[] bones = new Matrix[model.Bones.Count];
                 model.CopyAbsoluteBoneTransformsTo(bones);
 
-                Camera c = level.Camera;
+                Camera camera = level.Camera;
 
                 furEffect.Parameters["Displacement"].SetValue(displacement);
                 furEffect.Parameters["MaxHairLength"].SetValue(maxHairLength);
                 furEffect.Parameters["FurTexture"].SetValue(furTexture);
 
-                furEffect.Parameters["View"].SetValue(c.View);
-                furEffect.Parameters["Projection"].SetValue(c.Projection);
+                furEffect.Parameters["View"].SetValue(camera.View);
+                furEffect.Parameters["Projection"].SetValue(camera.Projection);
                 furEffect.Parameters["MaxHairLength"].SetValue(maxHairLength);
                 furEffect.Parameters["FurTexture"].SetValue(furTexture);
                 furEffect.Parameters["Texture"].SetValue(texture);

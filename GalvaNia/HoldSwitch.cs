@@ -32,16 +32,16 @@ namespace GalvaNia
             // canPopUp.
             if(isPressed == true && position.Y >= pressedPosition.Y)
             {
-                Vector2 v_NewPosition = new Vector2(0, -0.2f);
-                body.Position += v_NewPosition;   
+                Vector2 shiftAmount = new Vector2(0, -0.2f);
+                body.Position += shiftAmount;   
                 position.X = body.Position.X;
                 position.Y = body.Position.Y;
                 canPopUp = false;
             }
             else if(isPressed == false && position.Y <= startPosition.Y && canPopUp == true)
             {
-                Vector2 v_NewPosition = new Vector2(0, 0.1f);
-                body.Position += v_NewPosition;
+                Vector2 shiftAmount = new Vector2(0, 0.1f);
+                body.Position += shiftAmount;
                 position.X = body.Position.X;
                 position.Y = body.Position.Y;
             }

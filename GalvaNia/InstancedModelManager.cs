@@ -30,14 +30,14 @@ namespace GalvaNia
 
         GraphicsDevice _graphicsDevice;
 
-        public InstancedModelManager(GraphicsDevice g)
+        public InstancedModelManager(GraphicsDevice graphicsDevice)
         {
             _StaticInstanceContainers = new List<List<StaticInstance>>();
             _instanceTextures = new List<Texture2D>();
             _Transforms = new List<Matrix[]>();
             _instancedModels = new List<InstancedModel>();
             _modelStrings = new List<string>();
-            _graphicsDevice = g;
+            _graphicsDevice = graphicsDevice;
             _instancedModel = AssetManager.GetInstModel("cats");
             _instancedModel.Initialize(_graphicsDevice);
         }
@@ -59,50 +59,48 @@ namespace GalvaNia
             }
         }
 
-        public void AddNewInstance(StaticInstance si)
+        public void AddNewInstance(StaticInstance instance)
         {
             
                // Ends as the count of existing groups when no match is found, which is the index
                // the new group will get.
-               int temp = 0;
-               bool b = false;
+               int newGroupIndex = 0;
+               bool found = false;
                for (int i = 0; i < _instanceTextures.Count; i++)
                {
-                   if (_instanceTextures[i] == si.Texture && _modelStrings[i] == si.ModelString)
+                   if (_instanceTextures[i] == instance.Texture && _modelStrings[i] == instance.ModelString)
                    {
-                       _StaticInstanceContainers[i].Add(si);
+                       _StaticInstanceContainers[i].Add(instance);
                        // Each array starts with 750 slots and Draw shrinks it to the current
                        // count, so it grows when an instance no longer fits.
                        if (_StaticInstanceContainers[i].Count > _Transforms[i].Length)
                        {
-                           Matrix[] ma = _Transforms[i];
-                           Array.Resize<Matrix>(ref ma, _StaticInstanceContainers[i].Count);
-                           _Transforms[i] = ma;
+                           Matrix[] transforms = _Transforms[i];
+                           Array.Resize<Matrix>(ref transforms, _StaticInstanceContainers[i].Count);
+                           _Transforms[i] = transforms;
                        }
-                       _Transforms[i][_StaticInstanceContainers[i].Count - 1] = si.Transform;
-                       b = true;
+                       _Transforms[i][_StaticInstanceContainers[i].Count - 1] = instance.Transform;
+                       found = true;
                        break;
                    }
                    else
                    {
-                       temp = i+1;
-                       b = false;
+                       newGroupIndex = i+1;
+                       found = false;
                    }
                }
 
-               if (!b)
+               if (!found)
                {
-               _instanceTextures.Add(si.Texture);
-               _modelStrings.Add(si.ModelString);
-               _instancedModels.Add(new InstancedModel());
-               // The placeholder is replaced straight away by the asset for this model string.
-               _instancedModels[_instancedModels.Count - 1] = AssetManager.GetInstModel(si.ModelString);
+               _instanceTextures.Add(instance.Texture);
+               _modelStrings.Add(instance.ModelString);
+               _instancedModels.Add(AssetManager.GetInstModel(instance.ModelString));
                _instancedModels[_instancedModels.Count - 1].Initialize(_graphicsDevice);
                _StaticInstanceContainers.Add(new List<StaticInstance>());
-               const int increaseSize = 750;
-               _Transforms.Add(new Matrix[increaseSize]);
-               _Transforms[temp][0] = si.Transform;
-               _StaticInstanceContainers[temp].Add(si);
+               const int initialCapacity = 750;
+               _Transforms.Add(new Matrix[initialCapacity]);
+               _Transforms[newGroupIndex][0] = instance.Transform;
+               _StaticInstanceContainers[newGroupIndex].Add(instance);
                } 
         }
 
@@ -110,11 +108,11 @@ namespace GalvaNia
         {
             for (int i = 0; i < _StaticInstanceContainers.Count; i++)
             {             
-                Matrix[] ma = _Transforms[i];
+                Matrix[] transforms = _Transforms[i];
                 // Trims the array to the live instance count so only real instances are drawn.
-                Array.Resize<Matrix>(ref ma, _StaticInstanceContainers[i].Count);
-                _Transforms[i] = ma;
-                for (int j = 0; j < ma.Length; j++)
+                Array.Resize<Matrix>(ref transforms, _StaticInstanceContainers[i].Count);
+                _Transforms[i] = transforms;
+                for (int j = 0; j < transforms.Length; j++)
                 {
                     // Gives each instance the shared array and its slot index.
                     _StaticInstanceContainers[i][j].AssignArray(_Transforms[i], j);

@@ -66,13 +66,13 @@ namespace GalvaNia
         #endregion
 
         /// <summary>
-        /// Private constructor forces the content pipeline to use the ImportExport functions
+        /// Private constructor forces the content pipeline to use the InstancedModelReader
         /// </summary>
         private InstancedModelPart() { }
 
         /// <summary>
         /// This function makes it possible to load an InstancedModelPart
-        /// from the ReplicatedModel Content Pipeline importer.
+        /// from the InstancedModelReader.
         /// </summary>
         /// <param name="device">Device to create the index buffers with.
         /// This must be called before any draw calls are made.
@@ -92,7 +92,7 @@ namespace GalvaNia
             // multiple instances are instead passed as shader constants and indexed using the vertex count
             
             // the maximum number of instances we can draw based on vertex and index count
-            int maxVertexInstances = 0xffff / vertexCount;
+            int maxVertexInstances = ushort.MaxValue / vertexCount;
             // cap max instances per shader instancing batch at the max we can store in registers this frame
             maxInstances = Math.Min(maxVertexInstances, MaxShaderMatrices);
 
@@ -121,7 +121,7 @@ namespace GalvaNia
             indexBuffer.GetData<ushort>(srcIndexData);
 
             // dispose of the old buffer since it isn't usable, we're re-creating it below with more indices
-            ((GraphicsResource)indexBuffer).Dispose();
+            indexBuffer.Dispose();
 
             // For example, 36 indices times 60 instances gives 2160 indices.
             int numIndices = indexCount * maxInstances;

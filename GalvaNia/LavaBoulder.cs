@@ -12,12 +12,12 @@ namespace GalvaNia
     class LavaBoulder : Boulder
     {
 
-        public LavaBoulder(Level level, string modelName, Vector3 position, string bouldertexture)
-            : base(level, modelName, position, bouldertexture)
+        public LavaBoulder(Level level, string modelName, Vector3 position, string textureName)
+            : base(level, modelName, position, textureName)
         {
             Scale = 4f;
             mass = 20;
-            texture = AssetManager.GetTexture(bouldertexture);
+            texture = AssetManager.GetTexture(textureName);
 
             geom.RestitutionCoefficient = 0.5f;
             geom.FrictionCoefficient = 0.5f;

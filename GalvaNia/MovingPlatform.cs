@@ -41,8 +41,8 @@ namespace GalvaNia
         protected TimeSpan m_timeToWait;
         protected TimeSpan m_timer;	// The timer to keep track of when to move.
 
-        private Vector2 PositionStart = new Vector2(0, 0);
-        private Vector2 PositionFin = new Vector2(0, 0);
+        private Vector2 positionBeforeStep = Vector2.Zero;
+        private Vector2 positionAfterStep = Vector2.Zero;
 
         //PlatformState is a enum for knowing our current state of the platform.
         public enum PlatformState
@@ -94,7 +94,7 @@ namespace GalvaNia
 
             // A 4 by 4 body that ignores gravity. It is moved by setting its position directly,
             // never by forces.
-            this.CreateRectangleBody(width, height, (float)mass);
+            this.CreateRectangleBody(width, height, mass);
             body.IgnoreGravity = true;
 
             this.geom.RestitutionCoefficient = 0;
@@ -117,7 +117,7 @@ namespace GalvaNia
         {
             // The position before this frame's step. The difference is used to carry any splitter
             // standing on the platform.
-            PositionStart = Position2D;
+            positionBeforeStep = Position2D;
 
             // The platform freezes, timer included, while either splitter is burning.
             if (m_activated && !level.Player.Splitter1.IsBurning && !level.Player.Splitter2.IsBurning)
@@ -191,15 +191,13 @@ namespace GalvaNia
             // platform.
             InstanceRef.SetNewMatrix(Matrix.CreateScale(7.2f) * Matrix.CreateTranslation(new Vector3(0, -2, 0)) * world);
 
-            PositionFin = Position2D;
+            positionAfterStep = Position2D;
 
             // How far the platform moved this frame. It is zero while frozen or idle.
-            Vector2 diff = PositionFin - PositionStart;
+            Vector2 diff = positionAfterStep - positionBeforeStep;
 
             {
-                System.Collections.Generic.List<Vector2> contactListSplit;
-
-                contactListSplit = new System.Collections.Generic.List<Vector2>();
+                System.Collections.Generic.List<Vector2> contactListSplit = new System.Collections.Generic.List<Vector2>();
 
                 //First we will find all of the intersection points
                 RayHelper.LineSegmentGeomIntersect(new Vector2(Position2D.X - 2, Position2D.Y + 3), new Vector2(Position2D.X + 2, Position2D.Y + 3), level.Player.Splitter1.Geom, true, ref contactListSplit);
@@ -213,9 +211,7 @@ namespace GalvaNia
             }
 
             {
-                System.Collections.Generic.List<Vector2> contactListSplit;
-
-                contactListSplit = new System.Collections.Generic.List<Vector2>();
+                System.Collections.Generic.List<Vector2> contactListSplit = new System.Collections.Generic.List<Vector2>();
 
                 //First we will find all of the intersection points
                 RayHelper.LineSegmentGeomIntersect(new Vector2(Position2D.X - 2, Position2D.Y + 3), new Vector2(Position2D.X + 2, Position2D.Y + 3), level.Player.Splitter2.Geom, true, ref contactListSplit);

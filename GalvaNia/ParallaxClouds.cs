@@ -35,12 +35,12 @@ namespace GalvaNia
             {
                 tex_clouds[i] = AssetManager.GetTexture("clouds-grassy-1");
                 vec_Origin = new Vector2(tex_clouds[i].Width / 2, tex_clouds[i].Height / 2);
-                // ran is 5 to 24 and the multiplier is 1 to 4, so the starting speed is 5 to 96
+                // speed is 5 to 24 and the multiplier is 1 to 4, so the starting speed is 5 to 96
                 // pixels per second before any flip.
-                float ran =rand.Next(5, 25);
-                vec_cloudsVel[i] = new Vector2(-ran *rand.Next(1,5), 0);
+                float speed =rand.Next(5, 25);
+                vec_cloudsVel[i] = new Vector2(-speed *rand.Next(1,5), 0);
                 if (vec_cloudsVel[i].X > 25)
-                    vec_cloudsVel[i].X = ran;
+                    vec_cloudsVel[i].X = speed;
 
                 //randomly swap the direction of the cloud
                 if (rand.Next(0, 2)==1)
@@ -69,10 +69,10 @@ namespace GalvaNia
                 // A suffix of 1 to 4 is added, so textures named texName1 to texName4 must exist.
                 tex_clouds[i] = AssetManager.GetTexture(texName + rand.Next(1, 5));
                 vec_Origin = new Vector2(tex_clouds[i].Width / 2, tex_clouds[i].Height / 2);
-                float ran = rand.Next(5, 25);
-                vec_cloudsVel[i] = new Vector2(-ran * rand.Next(1, 5), 0);
+                float speed = rand.Next(5, 25);
+                vec_cloudsVel[i] = new Vector2(-speed * rand.Next(1, 5), 0);
                 if (vec_cloudsVel[i].X > 25)
-                    vec_cloudsVel[i].X = ran;
+                    vec_cloudsVel[i].X = speed;
 
                 //randomly swap the direction of the cloud
                 if (rand.Next(0, 2) == 1)
@@ -143,12 +143,12 @@ namespace GalvaNia
             {
                 // Scale comes from speed: 20 gives 0.3, and 40 or more clamps to 0.5. Left-moving
                 // clouds have negative X, so they always clamp to 0.1.
-                float iScale = vec_cloudsVel[i].X * 0.015f;
-                iScale = MathHelper.Clamp(iScale, 0.1f, 0.5f);
+                float scale = vec_cloudsVel[i].X * 0.015f;
+                scale = MathHelper.Clamp(scale, 0.1f, 0.5f);
                 // Any scale under 0.2 resets the speed to 10 in the current direction. This
                 // applies to every left-moving cloud and to right-moving clouds slower than about
                 // 13.3.
-                if (iScale < 0.2f)
+                if (scale < 0.2f)
                 {
                     if (vec_cloudsVel[i].X * -1 > 0)
                         vec_cloudsVel[i].X = -10;
@@ -156,9 +156,9 @@ namespace GalvaNia
                 }
 
                 // Depth follows scale, so the FrontToBack sort orders clouds by size.
-                float layerDepth = MathHelper.Clamp(iScale, .1f, .9f);
+                float layerDepth = MathHelper.Clamp(scale, .1f, .9f);
                  // Each cloud turns about the centre of its own texture.
-                 sb.Draw(tex_clouds[i], vec_cloudsPos[i], null, new Color(Color.White, transitionAlpha), 0.0f, Global.GetTextureOrigin(tex_clouds[i]), iScale,SpriteEffects.None, layerDepth);
+                 sb.Draw(tex_clouds[i], vec_cloudsPos[i], null, new Color(Color.White, transitionAlpha), 0.0f, Global.GetTextureOrigin(tex_clouds[i]), scale,SpriteEffects.None, layerDepth);
             }
 
             sb.End();

@@ -19,20 +19,20 @@ namespace GalvaNia
         private List<Particle2D> _particles;
         Random rand;
 
-        public RainStorm2D(ScreenManager sm, int num, string baseImage, int vars)
+        public RainStorm2D(ScreenManager screenManager, int particleCount, string baseImage, int variantCount)
         {
-            screenManager = sm;
+            this.screenManager = screenManager;
             rand = new Random();
-            _numParts = num;
+            _numParts = particleCount;
             _particles = new List<Particle2D>(_numParts);
-            // Random.Next excludes its upper bound. With vars 3 the textures picked are baseImage
-            // + "1" to "3".
-            int tl = vars + 1;
+            // Random.Next excludes its upper bound. With variantCount 3 the textures picked are
+            // baseImage + "1" to "3".
+            int variantLimit = variantCount + 1;
             for (int i = 0; i < _numParts; i++)
             {
                 // Each sprite starts at a random on-screen point with 30 to 119 pixels per second
                 // on each axis, so it always moves right and down.
-                _particles.Add(new Particle2D(AssetManager.GetTexture(baseImage + rand.Next(1, tl)), new Vector2(rand.Next(0, screenManager.GraphicsDevice.Viewport.Width), rand.Next(0, screenManager.GraphicsDevice.Viewport.Height)), new Vector2(rand.Next(30, 120), rand.Next(30, 120))));
+                _particles.Add(new Particle2D(AssetManager.GetTexture(baseImage + rand.Next(1, variantLimit)), new Vector2(rand.Next(0, screenManager.GraphicsDevice.Viewport.Width), rand.Next(0, screenManager.GraphicsDevice.Viewport.Height)), new Vector2(rand.Next(30, 120), rand.Next(30, 120))));
                 _particles[i].Rotation = rand.Next(0, 6);
             }
 
@@ -41,34 +41,31 @@ namespace GalvaNia
         public void Update(GameTime gameTime,Camera cam)
         {
             // shorthand for the elapsed game time in seconds
-            float elapsedRealTimeSeconds = (float)gameTime.ElapsedGameTime.TotalSeconds;
-
-            // two times pi, for use with particle rotation
-            const float MathHelperTwoPi = (float)(2 * Math.PI);
+            float elapsedSeconds = (float)gameTime.ElapsedGameTime.TotalSeconds;
 
             // loop through the particles and update their positions and rotations.
             // if a particle has left the screen to the right or bottom,
             // put it back at the top.
-            foreach (Particle2D a in _particles)
+            foreach (Particle2D particle in _particles)
             {
 
                 // Camera velocity is scaled by ms/500, twice the ms/1000 rate used for the
                 // sprite's own velocity.
-                a.Position += new Vector2(cam.Velocity.X, cam.Velocity.Y) * (float)gameTime.ElapsedGameTime.TotalMilliseconds / 500f;
-                a.Position += a.Velocity* (float)gameTime.ElapsedGameTime.TotalMilliseconds / 1000f;
+                particle.Position += new Vector2(cam.Velocity.X, cam.Velocity.Y) * (float)gameTime.ElapsedGameTime.TotalMilliseconds / 500f;
+                particle.Position += particle.Velocity* (float)gameTime.ElapsedGameTime.TotalMilliseconds / 1000f;
                 // Only right or bottom exits wrap, since sprite velocities are positive. A wrapped
                 // sprite restarts one sprite height above the top edge.
-                if (a.Position.X > screenManager.GraphicsDevice.Viewport.Width + a.Sprite.Width || a.Position.Y > screenManager.GraphicsDevice.Viewport.Height + a.Sprite.Height)
+                if (particle.Position.X > screenManager.GraphicsDevice.Viewport.Width + particle.Sprite.Width || particle.Position.Y > screenManager.GraphicsDevice.Viewport.Height + particle.Sprite.Height)
                 {
-                    a.Position = new Vector2(rand.Next(0, screenManager.GraphicsDevice.Viewport.Width), -a.Sprite.Height);
+                    particle.Position = new Vector2(rand.Next(0, screenManager.GraphicsDevice.Viewport.Width), -particle.Sprite.Height);
                 }
                     // Spin is 2 radians per second. The modulo below keeps the angle within one
                     // turn.
-                    a.Rotation += elapsedRealTimeSeconds * 2;
+                    particle.Rotation += elapsedSeconds * 2;
 
                     {
                         // if rotation has passed 2*pi, subtract 2*pi radians from it
-                        a.Rotation %= MathHelperTwoPi;
+                        particle.Rotation %= MathHelper.TwoPi;
                     }
                 
             }

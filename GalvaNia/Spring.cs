@@ -26,8 +26,8 @@ namespace GalvaNia
             if (geom2.Body.Position.Y > body.Position.Y + height / 2)
             {
                 // A split player gets an impulse of 10 instead of 100.
-                float multiplier = ( level.Player.IsSplit ? 10 : 100 );
-                geom2.Body.ApplyImpulse(new Vector2(0, multiplier));
+                float impulseY = ( level.Player.IsSplit ? 10 : 100 );
+                geom2.Body.ApplyImpulse(new Vector2(0, impulseY));
             }
             return true;
         }

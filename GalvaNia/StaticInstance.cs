@@ -18,22 +18,22 @@ namespace GalvaNia
         Matrix[] m_arrayRef;   //a refrence to the static instances matrix array - used to change the array value
         int m_index;          //the position in the array
 
-        public StaticInstance(Vector3 p, Texture2D t)
+        public StaticInstance(Vector3 position, Texture2D texture)
         {
             m_modelString = "bush3";
-            m_texture = t;
-            m_position = p;
-            // p is a copy, so m_position keeps the unlowered height. Scale runs before translation
-            // so the 7.8 scale does not move the 1.2 offset.
-            p.Y -= 1.2f;
-            m_transform = Matrix.CreateScale(7.8f) *  Matrix.CreateTranslation(p);
+            m_texture = texture;
+            m_position = position;
+            // position is a copy, so m_position keeps the unlowered height. Scale runs before
+            // translation so the 7.8 scale does not move the 1.2 offset.
+            position.Y -= 1.2f;
+            m_transform = Matrix.CreateScale(7.8f) *  Matrix.CreateTranslation(position);
 
         }
 
-        public void AssignArray(Matrix[] m , int i)
+        public void AssignArray(Matrix[] transforms , int index)
         {
-            m_arrayRef = m;
-            m_index = i;
+            m_arrayRef = transforms;
+            m_index = index;
         }
 
         public Matrix Transform
@@ -50,12 +50,12 @@ namespace GalvaNia
         /// Unlike the Transform setter, this also updates the shared array slot given to
         /// AssignArray.
         /// </summary>
-        public void SetNewMatrix(Matrix m)
+        public void SetNewMatrix(Matrix transform)
         {
-            m_transform = m;
+            m_transform = transform;
             if (m_arrayRef != null)
             {
-                m_arrayRef[m_index] = m;
+                m_arrayRef[m_index] = transform;
             }
 
         }

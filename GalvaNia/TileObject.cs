@@ -157,25 +157,25 @@ namespace GalvaNia
         }
 
         /// <summary>
-        /// A null copy leaves this object unchanged. The Target list is shared by reference, so a
+        /// A null source leaves this object unchanged. The Target list is shared by reference, so a
         /// later change to one object's list shows in the other.
         /// </summary>
-        public void Clone(TileObject copy)
+        public void Clone(TileObject source)
         {
-            if (copy != null)
+            if (source != null)
             {
-                model = copy.model;
-                textureString = copy.textureString;
-                texture = copy.texture;
-                world = copy.world;
-                position3D = copy.position3D;
-                position.X = copy.position.X;
-                position.Y = copy.position.Y;
-                this.PositionB = copy.PositionB;
-                scale = copy.scale;
-                id = copy.id;
-                this.UID = copy.UID;
-                targetid = copy.targetid;
+                model = source.model;
+                textureString = source.textureString;
+                texture = source.texture;
+                world = source.world;
+                position3D = source.position3D;
+                position.X = source.position.X;
+                position.Y = source.position.Y;
+                this.PositionB = source.PositionB;
+                scale = source.scale;
+                id = source.id;
+                this.UID = source.UID;
+                targetid = source.targetid;
             }
 
         }

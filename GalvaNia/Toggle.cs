@@ -92,8 +92,8 @@ namespace GalvaNia
             if (TestRay() && !isPressed)
             {
                 isPressed = true;
-                foreach (GameObject i in m_target)
-                    i.IsActivated = true;
+                foreach (GameObject target in m_target)
+                    target.IsActivated = true;
             }
 
             world.Translation = position;
@@ -107,8 +107,8 @@ namespace GalvaNia
 
             isPressed = false;
 
-            foreach (GameObject i in m_target)
-                i.IsActivated = false;
+            foreach (GameObject target in m_target)
+                target.IsActivated = false;
         }
 
         protected virtual bool TestRay()

@@ -161,10 +161,10 @@ namespace GalvaNia
         /// <summary>
         /// Loads the named texture from the Textures folder of the level's content manager.
         /// </summary>
-        public WorldObject(Level level, string texture)
+        public WorldObject(Level level, string textureName)
         {
             this.level = level;
-            Texture = level.Content.Load<Texture2D>(@"Textures\" + texture);
+            Texture = level.Content.Load<Texture2D>(@"Textures\" + textureName);
         }
         #endregion
 

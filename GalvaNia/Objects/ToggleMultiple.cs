@@ -48,8 +48,8 @@ namespace GalvaNia.Objects
                 isActivated = true;
                 // Targets are switched on at the first contact. Separation does not switch them
                 // off; only Reset does.
-                foreach (GameObject i in m_target)
-                    i.IsActivated = true;
+                foreach (GameObject target in m_target)
+                    target.IsActivated = true;
             }
             return true;
         }
@@ -95,8 +95,8 @@ namespace GalvaNia.Objects
 
             isActivated = false;
 
-            foreach (GameObject i in m_target)
-                i.IsActivated = false;
+            foreach (GameObject target in m_target)
+                target.IsActivated = false;
         }
     }
 }

@@ -131,10 +131,10 @@ namespace Particle3DSample
             for (int i = firstActiveParticle; i != firstFreeParticle; i = (i + 1) % particles.Length)
             {
                 ParticleVertex particle = particles[i];
-                Vector4 random = particle.Random.ToVector4();
+                Vector4 randomValues = particle.Random.ToVector4();
 
                 float age = currentTime - particle.Time;
-                float duration = (float)settings.Duration.TotalSeconds * (1 + settings.DurationRandomness * random.X);
+                float duration = (float)settings.Duration.TotalSeconds * (1 + settings.DurationRandomness * randomValues.X);
                 float normalizedAge = age / duration;
 
                 if (normalizedAge > 1)
@@ -160,15 +160,15 @@ namespace Particle3DSample
 
                 Vector3 screen = viewport.Project(position, projection, view, Matrix.Identity);
 
-                float startSize = MathHelper.Lerp(settings.MinStartSize, settings.MaxStartSize, random.Y);
-                float endSize = MathHelper.Lerp(settings.MinEndSize, settings.MaxEndSize, random.Y);
+                float startSize = MathHelper.Lerp(settings.MinStartSize, settings.MaxStartSize, randomValues.Y);
+                float endSize = MathHelper.Lerp(settings.MinEndSize, settings.MaxEndSize, randomValues.Y);
                 float size = MathHelper.Lerp(startSize, endSize, normalizedAge);
                 float pixels = size * projection.M22 * viewport.Height / (2 * clip.W);
 
-                float rotation = MathHelper.Lerp(settings.MinRotateSpeed, settings.MaxRotateSpeed, random.Z) * age;
+                float rotation = MathHelper.Lerp(settings.MinRotateSpeed, settings.MaxRotateSpeed, randomValues.Z) * age;
 
                 // Fades in quickly and out slowly over the particle's life.
-                Vector4 color = Vector4.Lerp(settings.MinColor.ToVector4(), settings.MaxColor.ToVector4(), random.W);
+                Vector4 color = Vector4.Lerp(settings.MinColor.ToVector4(), settings.MaxColor.ToVector4(), randomValues.W);
                 color.W *= normalizedAge * (1 - normalizedAge) * (1 - normalizedAge) * 6.7f;
                 color *= TintColour.ToVector4();
 
