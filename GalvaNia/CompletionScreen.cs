@@ -11,58 +11,49 @@ namespace GalvaNia
     {
         Level _level;
         int _rating;
-        public CompletionScreen(Level l)
+        public CompletionScreen(Level level)
             : base("Completed")
         {
             IsPopup = true;
 
-            _level = l;
+            _level = level;
 
             // Every completion writes rank THREE for this level id, replacing whatever rank was
             // stored before; the tutorial (99) has no rank.
-            if (l.Data.Id < SYTAREL_Statics.googlySave.Ranking.Length)
-                SYTAREL_Statics.googlySave.Ranking[l.Data.Id] = LevelRank.THREE;
+            if (level.Data.Id < SYTAREL_Statics.googlySave.Ranking.Length)
+                SYTAREL_Statics.googlySave.Ranking[level.Data.Id] = LevelRank.THREE;
 
 
-            MenuButton restartLevelMenuEntry = new MenuButton();
-            Vector2 v = new Vector2();
-            v.X = 550;
-            v.Y = 355;
+            MenuButton button = new MenuButton();
             // The actual screen position is set each frame in Draw, so nothing positions the
             // buttons here.
-            restartLevelMenuEntry.userDefinedPosition = true;
+            button.userDefinedPosition = true;
 
-            restartLevelMenuEntry.OffImage = AssetManager.GetTexture("next-level-OFF");
-            restartLevelMenuEntry.OnImage = AssetManager.GetTexture("next-level-ON");
-            restartLevelMenuEntry.Selected += NextLevelEntrySelected;
-            this.MenuButtons.Add(restartLevelMenuEntry);
+            button.OffImage = AssetManager.GetTexture("next-level-OFF");
+            button.OnImage = AssetManager.GetTexture("next-level-ON");
+            button.Selected += NextLevelEntrySelected;
+            this.MenuButtons.Add(button);
 
-            v.Y = v.Y + 100;
+            button = new MenuButton();
+            button.userDefinedPosition = true;
+            button.OffImage = AssetManager.GetTexture("complete-restart-OFF");
+            button.OnImage = AssetManager.GetTexture("complete-restart-ON");
+            button.Selected += ReplayLevelEntrySelected;
+            this.MenuButtons.Add(button);
 
-            restartLevelMenuEntry = new MenuButton();
-            restartLevelMenuEntry.userDefinedPosition = true;
-            restartLevelMenuEntry.OffImage = AssetManager.GetTexture("complete-restart-OFF");
-            restartLevelMenuEntry.OnImage = AssetManager.GetTexture("complete-restart-ON");
-            restartLevelMenuEntry.Selected += ReplayLevelEntrySelected;
-            this.MenuButtons.Add(restartLevelMenuEntry);
+            button = new MenuButton();
+            button.userDefinedPosition = true;
+            button.OffImage = AssetManager.GetTexture("level-select-OFF");
+            button.OnImage = AssetManager.GetTexture("level-select-ON");
+            button.Selected += LevelSelectEntrySelected;
+            this.MenuButtons.Add(button);
 
-            v.Y = v.Y + 100;
-
-            restartLevelMenuEntry = new MenuButton();
-            restartLevelMenuEntry.userDefinedPosition = true;
-            restartLevelMenuEntry.OffImage = AssetManager.GetTexture("level-select-OFF");
-            restartLevelMenuEntry.OnImage = AssetManager.GetTexture("level-select-ON");
-            restartLevelMenuEntry.Selected += LevelSelectEntrySelected;
-            this.MenuButtons.Add(restartLevelMenuEntry);
-
-            v.Y = v.Y + 100;
-
-            restartLevelMenuEntry = new MenuButton();
-            restartLevelMenuEntry.userDefinedPosition = true;
-            restartLevelMenuEntry.OffImage = AssetManager.GetTexture("complete-to-menu-OFF");
-            restartLevelMenuEntry.OnImage = AssetManager.GetTexture("complete-to-menu-ON");
-            restartLevelMenuEntry.Selected += ReturnMenuEntrySelected;
-            this.MenuButtons.Add(restartLevelMenuEntry);
+            button = new MenuButton();
+            button.userDefinedPosition = true;
+            button.OffImage = AssetManager.GetTexture("complete-to-menu-OFF");
+            button.OnImage = AssetManager.GetTexture("complete-to-menu-ON");
+            button.Selected += ReturnMenuEntrySelected;
+            this.MenuButtons.Add(button);
 
             
         }
@@ -99,7 +90,7 @@ namespace GalvaNia
             // Darken down any other screens that were drawn beneath the popup.
             ScreenManager.FadeBackBufferToBlack(TransitionAlpha * 2 / 3);
             this.ScreenManager.SpriteBatch.Begin();
-            Vector2 position, position2;
+            Vector2 position, buttonPosition;
             
 
             
@@ -128,14 +119,14 @@ namespace GalvaNia
             // The buttons are placed in fixed screen pixels whatever the viewport size. Each one
             // sits below the previous by its OnImage height, so four 100-pixel images land at y
             // 200, 300, 400 and 500.
-            position2 = new Vector2(750, 200);
+            buttonPosition = new Vector2(750, 200);
             
 
 
             foreach (MenuButton menuEntry in MenuButtons)
             {
-                menuEntry.Position = position2;
-                position2.Y += menuEntry.OnImage.Height;
+                menuEntry.Position = buttonPosition;
+                buttonPosition.Y += menuEntry.OnImage.Height;
                 menuEntry.Draw(this, menuEntry.Position, false, gameTime);
             }
 

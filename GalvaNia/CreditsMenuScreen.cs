@@ -111,7 +111,7 @@ namespace GalvaNia
             spriteBatch.Draw(tex_bg, Vector2.Zero, new Color(Color.White, TransitionAlpha));
 
             // logo
-            spriteBatch.Draw(tex_logo, new Vector2(vec_CreditsPos.X + 95, vec_CreditsPos.Y + 20), null, new Color(Color.White, TransitionAlpha), 0, new Vector2((float)(tex_logo.Width / 2), (float)(tex_logo.Height / 2)), .5f, SpriteEffects.None, 0);
+            spriteBatch.Draw(tex_logo, new Vector2(vec_CreditsPos.X + 95, vec_CreditsPos.Y + 20), null, new Color(Color.White, TransitionAlpha), 0, new Vector2(tex_logo.Width / 2, tex_logo.Height / 2), .5f, SpriteEffects.None, 0);
 
             //draw text
 

@@ -37,7 +37,6 @@ namespace GalvaNia
             // Look up inputs for the active player profile
             int playerIndex = (int)ControllingPlayer.Value;
 
-            KeyboardState keyboardState = input.CurrentKeyboardStates[playerIndex];
             GamePadState gamePadState = input.CurrentGamePadStates[playerIndex];
 
             // determine if any controllers are disconnected that we were once using

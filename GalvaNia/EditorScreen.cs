@@ -270,20 +270,18 @@ namespace GalvaNia
             }
             else
             {
-                int index = (int)ControllingPlayer.Value;
-
                 // Rounding makes the stick move one tile per frame only when it is pushed more
                 // than halfway. For example, 0.6 rounds to 1 and 0.4 rounds to 0.
-                tilePosition.X += (int)Math.Round((float)input.GetLeftThumbStick(index).X);
-                tilePosition.Y += (int)Math.Round((float)input.GetLeftThumbStick(index).Y);
+                tilePosition.X += (int)Math.Round(input.GetLeftThumbStick(playerIndex).X);
+                tilePosition.Y += (int)Math.Round(input.GetLeftThumbStick(playerIndex).Y);
 
-                if (input.IsButtonPressed(Buttons.DPadLeft, index))
+                if (input.IsButtonPressed(Buttons.DPadLeft, playerIndex))
                     tilePosition.X -= 1;
-                if (input.IsButtonPressed(Buttons.DPadRight, index))
+                if (input.IsButtonPressed(Buttons.DPadRight, playerIndex))
                     tilePosition.X += 1;
-                if (input.IsButtonPressed(Buttons.DPadDown, index))
+                if (input.IsButtonPressed(Buttons.DPadDown, playerIndex))
                     tilePosition.Y -= 1;
-                if (input.IsButtonPressed(Buttons.DPadUp, index))
+                if (input.IsButtonPressed(Buttons.DPadUp, playerIndex))
                     tilePosition.Y += 1;
 
                 // The cursor stays on the grid. For example, tile (3, -2) maps to (3*TileSize.X,
@@ -291,17 +289,17 @@ namespace GalvaNia
                 cursorPosition = GetTilePosition(tilePosition);
                 currentObject.Position = cursorPosition;
 
-                if (input.IsButtonPressed(Buttons.RightShoulder, index))
+                if (input.IsButtonPressed(Buttons.RightShoulder, playerIndex))
                     ChangeTexture(1);
-                if (input.IsButtonPressed(Buttons.LeftShoulder, index))
+                if (input.IsButtonPressed(Buttons.LeftShoulder, playerIndex))
                     ChangeTexture(-1);
 
-                if (input.IsRightStickLeft(index))
+                if (input.IsRightStickLeft(playerIndex))
                 {
                     currentIndex--;
                     SetCurrentObject();
                 }
-                if (input.IsRightStickRight(index))
+                if (input.IsRightStickRight(playerIndex))
                 {
                     currentIndex++;
                     SetCurrentObject();
@@ -309,7 +307,7 @@ namespace GalvaNia
 
 
                 // Set the current depth layer
-                if (input.IsButtonDown(Buttons.RightStick, index) && !gamePadOld.IsButtonDown(Buttons.RightStick))
+                if (input.IsButtonDown(Buttons.RightStick, playerIndex) && !gamePadOld.IsButtonDown(Buttons.RightStick))
                 {
                     Vector3 newPos = currentObject.Position3D;
                     if (currentLayer == 0)
@@ -345,21 +343,21 @@ namespace GalvaNia
                     SelectTarget();
 
 
-                if (input.IsLeftTriggerDown(index))
+                if (input.IsLeftTriggerDown(playerIndex))
                 {
                     zoom += 1;
                     zoom = MathHelper.Clamp(zoom, 75f, 300f);
                     // Truncation adds a step only when the stick is at full tilt (±1), so zooming
                     // with the stick held moves the cursor one extra tile.
-                    tilePosition.X += (int)input.GetLeftThumbStick(index).X;
-                    tilePosition.Y += (int)input.GetLeftThumbStick(index).Y;
+                    tilePosition.X += (int)input.GetLeftThumbStick(playerIndex).X;
+                    tilePosition.Y += (int)input.GetLeftThumbStick(playerIndex).Y;
                 }
-                if (input.IsRightTriggerDown(index))
+                if (input.IsRightTriggerDown(playerIndex))
                 {
                     zoom -= 1;
                     zoom = MathHelper.Clamp(zoom, 75f, 300f);
-                    tilePosition.X += (int)input.GetLeftThumbStick(index).X;
-                    tilePosition.Y += (int)input.GetLeftThumbStick(index).Y;
+                    tilePosition.X += (int)input.GetLeftThumbStick(playerIndex).X;
+                    tilePosition.Y += (int)input.GetLeftThumbStick(playerIndex).Y;
                 }
 
 
@@ -453,9 +451,9 @@ namespace GalvaNia
         /// Wraps in both directions. Stepping -1 from 0 gives the last index, and stepping past the
         /// last gives 0. This assumes steps of ±1.
         /// </summary>
-        private void ChangeTexture(int num)
+        private void ChangeTexture(int step)
         {
-            m_textureNumber = m_textureNumber + num;
+            m_textureNumber = m_textureNumber + step;
             if (m_textureNumber == -1)
                 m_textureNumber = m_maxTextureNum;
             if (m_textureNumber > m_maxTextureNum)
@@ -524,9 +522,9 @@ namespace GalvaNia
                     Console.WriteLine("\nThis OBJECT is of TYPE: " + ((TypeEnum)(CurrentTile.Id)));
                     if (CurrentTile.Target.Count != 0)
                     {
-                        foreach (int i in CurrentTile.Target)
+                        foreach (int targetUID in CurrentTile.Target)
                         {
-                            Console.Write("\n TARGET ID: " + i);
+                            Console.Write("\n TARGET ID: " + targetUID);
                         }
                     }
                 }
@@ -536,10 +534,10 @@ namespace GalvaNia
         {
             if (CurrentTile != null)
             {
-                // Types 21 and 18 use the cursor as a second position (PositionB). Every other
-                // type adds the UID under the cursor as a target. That UID is 0 if the cell is
-                // empty, and repeat presses add it again.
-                if (CurrentTile.Id != 21 && CurrentTile.Id != 18)
+                // Types MOVING and GATE use the cursor as a second position (PositionB). Every
+                // other type adds the UID under the cursor as a target. That UID is 0 if the cell
+                // is empty, and repeat presses add it again.
+                if (CurrentTile.Id != (int)TypeEnum.MOVING && CurrentTile.Id != (int)TypeEnum.GATE)
                 {
                     CurrentTile.Target.Add(GetUIDAtPosition(cursorPosition));
                     Console.Write("\n OBJECT: " + CurrentTile.UID + " SET TARGET TO " + GetUIDAtPosition(cursorPosition));
@@ -562,10 +560,7 @@ namespace GalvaNia
 
         public Vector2 GetTilePosition(Point currPos)
         {
-            Vector2 Position = new Vector2();
-            Position.X = currPos.X * Global.TileSize.X;
-            Position.Y = currPos.Y * Global.TileSize.Y;
-            return Position;
+            return new Vector2(currPos.X * Global.TileSize.X, currPos.Y * Global.TileSize.Y);
         }
 
         /// <summary>

@@ -91,7 +91,7 @@ namespace GalvaNia
         protected string levelFileName;
 
         // Title display timing.
-        private float display;         // Time the title has been shown at full strength
+        private float displayTimer;         // Time the title has been shown at full strength
         /// <summary>
         /// Seconds the title holds once its alpha has passed 1.7.
         /// </summary>
@@ -252,12 +252,12 @@ namespace GalvaNia
                         }
                         else
                         {
-                            display += (float)(gameTime.ElapsedGameTime.TotalSeconds);
+                            displayTimer += (float)(gameTime.ElapsedGameTime.TotalSeconds);
 
-                            if (display > displayTime)
+                            if (displayTimer > displayTime)
                             {
                                 titleTransIn = false;
-                                display = 0.0f;
+                                displayTimer = 0.0f;
                             }
                         }
                     }
@@ -362,7 +362,7 @@ namespace GalvaNia
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
 
             // Sky-blue clear that shows behind the grassy background.
-            ScreenManager.GraphicsDevice.Clear(new Color((byte)42, (byte)168, (byte)241, (byte)255));
+            ScreenManager.GraphicsDevice.Clear(new Color(42, 168, 241, 255));
 
             spriteBatch.Begin();
 
@@ -371,7 +371,7 @@ namespace GalvaNia
             {
                 if (level.Data.Id > 29)
                 {
-                    ScreenManager.GraphicsDevice.Clear(new Color((byte)178, (byte)236, (byte)225, (byte)255));
+                    ScreenManager.GraphicsDevice.Clear(new Color(178, 236, 225, 255));
                     spriteBatch.Draw(AssetManager.GetTexture("icy-bg" + bgID), Vector2.Zero, new Color(Color.White, TransitionAlpha));
                     // The batch is ended before drawing clouds, because the cloud layer issues its
                     // own draws.
@@ -382,7 +382,7 @@ namespace GalvaNia
                 }
                 else
                 {
-                    ScreenManager.GraphicsDevice.Clear(new Color((byte)24, (byte)38, (byte)38, (byte)255));
+                    ScreenManager.GraphicsDevice.Clear(new Color(24, 38, 38, 255));
                     spriteBatch.Draw(AssetManager.GetTexture("lava-bg" + bgID), Vector2.Zero, new Color(Color.White, TransitionAlpha));
                     spriteBatch.End();
 
@@ -404,27 +404,26 @@ namespace GalvaNia
             // sits one line above the level title.
             if (displayTitle && level.CurrentState == LevelState.InGame)
             {
-                string temp = "World 1";
-                Vector2 stringSize = ScreenManager.Font.MeasureString(levelTitle);
-                Vector2 stringSize2 = ScreenManager.Font.MeasureString(temp);
+                Vector2 titleSize = ScreenManager.Font.MeasureString(levelTitle);
+                Vector2 worldLabelSize = ScreenManager.Font.MeasureString("World 1");
                 spriteBatch.Begin();
 
                 if (level.Data.Id > 9)
                 {
                     if (level.Data.Id > 29)
                     {
-                        DrawOutlinedText(spriteBatch, ScreenManager.Font, "World 3", ScreenManager.GraphicsDevice.Viewport.Width / 2 - (int)stringSize2.X / 2, ScreenManager.GraphicsDevice.Viewport.Height / 2 - (int)stringSize2.Y / 2 - ScreenManager.Font.LineSpacing, new Color(Color.SkyBlue, titleAlpha), new Color(Color.Black, titleAlpha));
+                        DrawOutlinedText(spriteBatch, ScreenManager.Font, "World 3", ScreenManager.GraphicsDevice.Viewport.Width / 2 - (int)worldLabelSize.X / 2, ScreenManager.GraphicsDevice.Viewport.Height / 2 - (int)worldLabelSize.Y / 2 - ScreenManager.Font.LineSpacing, new Color(Color.SkyBlue, titleAlpha), new Color(Color.Black, titleAlpha));
                     }
                     else if (level.Data.Id > 19)
                     {
-                        DrawOutlinedText(spriteBatch, ScreenManager.Font, "World 2", ScreenManager.GraphicsDevice.Viewport.Width / 2 - (int)stringSize2.X / 2, ScreenManager.GraphicsDevice.Viewport.Height / 2 - (int)stringSize2.Y / 2 - ScreenManager.Font.LineSpacing, new Color(Color.Firebrick, titleAlpha), new Color(Color.Black, titleAlpha));
+                        DrawOutlinedText(spriteBatch, ScreenManager.Font, "World 2", ScreenManager.GraphicsDevice.Viewport.Width / 2 - (int)worldLabelSize.X / 2, ScreenManager.GraphicsDevice.Viewport.Height / 2 - (int)worldLabelSize.Y / 2 - ScreenManager.Font.LineSpacing, new Color(Color.Firebrick, titleAlpha), new Color(Color.Black, titleAlpha));
                     }
                     else
                     {
-                        DrawOutlinedText(spriteBatch, ScreenManager.Font, "World 1", ScreenManager.GraphicsDevice.Viewport.Width / 2 - (int)stringSize2.X / 2, ScreenManager.GraphicsDevice.Viewport.Height / 2 - (int)stringSize2.Y / 2 - ScreenManager.Font.LineSpacing, new Color(Color.GreenYellow, titleAlpha), new Color(Color.Black, titleAlpha));
+                        DrawOutlinedText(spriteBatch, ScreenManager.Font, "World 1", ScreenManager.GraphicsDevice.Viewport.Width / 2 - (int)worldLabelSize.X / 2, ScreenManager.GraphicsDevice.Viewport.Height / 2 - (int)worldLabelSize.Y / 2 - ScreenManager.Font.LineSpacing, new Color(Color.GreenYellow, titleAlpha), new Color(Color.Black, titleAlpha));
                     }
                 }
-                DrawOutlinedText(spriteBatch, ScreenManager.Font, levelTitle, ScreenManager.GraphicsDevice.Viewport.Width / 2 - (int)stringSize.X / 2, ScreenManager.GraphicsDevice.Viewport.Height / 2 - (int)stringSize.Y / 2, new Color(Color.White, titleAlpha), new Color(Color.Black, titleAlpha));
+                DrawOutlinedText(spriteBatch, ScreenManager.Font, levelTitle, ScreenManager.GraphicsDevice.Viewport.Width / 2 - (int)titleSize.X / 2, ScreenManager.GraphicsDevice.Viewport.Height / 2 - (int)titleSize.Y / 2, new Color(Color.White, titleAlpha), new Color(Color.Black, titleAlpha));
                
                 spriteBatch.End();
             }

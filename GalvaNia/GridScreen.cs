@@ -22,7 +22,7 @@ namespace GalvaNia
 		/// </summary>
 		protected int width = 10;
 		protected int height = 10;
-		protected Point currentPosition = new Point(0, 0);
+		protected Point currentPosition = Point.Zero;
 		protected Vector2 offset = new Vector2(100.0f, 150.0f);
 		protected Vector2 size = new Vector2(110.0f, 50.0f);
 
@@ -131,10 +131,10 @@ namespace GalvaNia
 			// menuEntries must hold at least width * height items or indexing throws. With the
 			// 10x10 grid used by LevelSelectMenuScreen this draws rows of 10 in selectedEntry
 			// order.
-			for (int laneY = 0; laneY < height; laneY++)
+			for (int row = 0; row < height; row++)
 			{
 				pos.X = offset.X;
-				for (int laneX = 0; laneX < width; laneX++)
+				for (int column = 0; column < width; column++)
 				{
 					// A null entry leaves a blank cell but still uses up its index.
 					if (menuEntries[index] != null)

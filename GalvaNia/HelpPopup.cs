@@ -12,11 +12,11 @@ namespace GalvaNia
         private Level _level;
         private Texture2D tex_help;
 
-        public HelpPopup(Level l, Texture2D tex)
+        public HelpPopup(Level level, Texture2D tex)
             : base("HelpPopup")
         {
             IsPopup = true;
-            _level = l;
+            _level = level;
             tex_help = tex;
         }
 

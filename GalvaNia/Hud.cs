@@ -31,7 +31,6 @@ namespace GalvaNia
         public void DrawFinish(SpriteBatch spriteBatch)
         {
             Vector2 position;
-            string text;
 
             // Draw "press continue" prompt.
             position = new Vector2(Global.Center.X, Global.Bottom - 50);
@@ -41,7 +40,7 @@ namespace GalvaNia
             position = Global.Center;
             // Minutes is only the minutes part (0 to 59) and is not padded, while seconds are
             // padded to two digits, e.g. 65 seconds shows "1:05".
-            text = level.CurrentTime.Minutes.ToString("0") + ":" + level.CurrentTime.Seconds.ToString("00");
+            string text = level.CurrentTime.Minutes.ToString("0") + ":" + level.CurrentTime.Seconds.ToString("00");
             DrawShadowedCenteredString(spriteBatch, Fonts.HudFont, text, position, Color.White);
         }
 

@@ -32,7 +32,7 @@ namespace GalvaNia
         public LevelSelectMenuScreen() : base("Level Select", 10, 10)
 		{
             // Create appropriate amount of empty menu entries
-            string directoryE = @"Content/Levels/"; //this is the data folder directory
+            string levelDirectory = @"Content/Levels/"; //this is the data folder directory
 
             // A slot counts as a level only if Content/Levels/<i>.xnb exists relative to the
             // working directory, for example slot 7 needs Content/Levels/7.xnb.
@@ -43,7 +43,7 @@ namespace GalvaNia
                 levelEntry.Selected += LevelMenuEntrySelected;
                 menuEntries.Add(levelEntry);
 
-                if (File.Exists(directoryE + i.ToString() + ".xnb"))
+                if (File.Exists(levelDirectory + i.ToString() + ".xnb"))
                 {
                     isFile[i] = true;
 

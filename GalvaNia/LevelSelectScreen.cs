@@ -296,9 +296,8 @@ namespace GalvaNia
 
         public override void Draw(GameTime gameTime)
         {
-            // get the sprite batch and font from the ScreenManager
+            // get the sprite batch from the ScreenManager
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
-            SpriteFont font = ScreenManager.Font;
 
             bgColor.A = TransitionAlpha;
 

@@ -28,11 +28,6 @@ namespace GalvaNia
         public MainMenuScreen()
             : base("Main Menu")
         {
-            // Create our menu entries.
-            MenuEntry playGameMenuEntry = new MenuEntry("Play Game");
-            MenuEntry creditMenuEntry = new MenuEntry("Credits");
-            MenuEntry controlsMenuEntry = new MenuEntry("Controls");
-            MenuEntry ExitMenuEntry = new MenuEntry("Exit");
         }
 
         public override void LoadContent()
@@ -68,74 +63,74 @@ namespace GalvaNia
                     nextPos = new Vector2(490, 355);
                 }
                 // PlayGame Button
-                MenuButton btn_PlayGame = new MenuButton();
-                btn_PlayGame.UserDefinedPosition = true;
-                btn_PlayGame.OffImage = AssetManager.GetTexture("start-OFF");
-                btn_PlayGame.OnImage = AssetManager.GetTexture("start-ON");
-                btn_PlayGame.Selected += PlayGameMenuEntrySelected;
-                btn_PlayGame.Position = nextPos;
-                MenuButtons.Add(btn_PlayGame);
+                MenuButton button = new MenuButton();
+                button.UserDefinedPosition = true;
+                button.OffImage = AssetManager.GetTexture("start-OFF");
+                button.OnImage = AssetManager.GetTexture("start-ON");
+                button.Selected += PlayGameMenuEntrySelected;
+                button.Position = nextPos;
+                MenuButtons.Add(button);
                 // Buttons are spaced 150 pixels apart; every added button advances the x position.
                 nextPos.X = nextPos.X + 150;
                 // Unlock (Only if in trial mode!)
                 if (Guide.IsTrialMode)
                 {
-                    btn_PlayGame = new MenuButton();
-                    btn_PlayGame.UserDefinedPosition = true;
-                    btn_PlayGame.OffImage = AssetManager.GetTexture("buy-now-OFF");
-                    btn_PlayGame.OnImage = AssetManager.GetTexture("buy-now-ON");
-                    btn_PlayGame.Selected += UnlockGameEntrySelected;
-                    btn_PlayGame.Position = nextPos;
-                    MenuButtons.Add(btn_PlayGame);
+                    button = new MenuButton();
+                    button.UserDefinedPosition = true;
+                    button.OffImage = AssetManager.GetTexture("buy-now-OFF");
+                    button.OnImage = AssetManager.GetTexture("buy-now-ON");
+                    button.Selected += UnlockGameEntrySelected;
+                    button.Position = nextPos;
+                    MenuButtons.Add(button);
                     nextPos.X = nextPos.X + 150;
                 }
                 // Credits Button
-                btn_PlayGame = new MenuButton();
-                btn_PlayGame.UserDefinedPosition = true;
-                btn_PlayGame.OffImage = AssetManager.GetTexture("credits-OFF");
-                btn_PlayGame.OnImage = AssetManager.GetTexture("credits-ON");
-                btn_PlayGame.Selected += CreditsMenuEntrySelected;
-                btn_PlayGame.Position = nextPos;
-                MenuButtons.Add(btn_PlayGame);
+                button = new MenuButton();
+                button.UserDefinedPosition = true;
+                button.OffImage = AssetManager.GetTexture("credits-OFF");
+                button.OnImage = AssetManager.GetTexture("credits-ON");
+                button.Selected += CreditsMenuEntrySelected;
+                button.Position = nextPos;
+                MenuButtons.Add(button);
                 nextPos.X = nextPos.X + 150;
                 // A second row, 100 pixels below the first, at x 490 to 790: controls, options
                 // and the level editor. Left and right pass through it between credits and exit,
                 // so exit stays last, left of play.
                 Vector2 rowPos = new Vector2(490, 455);
                 // Controls Button
-                btn_PlayGame = new MenuButton();
-                btn_PlayGame.UserDefinedPosition = true;
-                btn_PlayGame.OffImage = AssetManager.GetTexture("controls-OFF");
-                btn_PlayGame.OnImage = AssetManager.GetTexture("controls-ON");
-                btn_PlayGame.Selected += ControlsMenuEntrySelected;
-                btn_PlayGame.Position = rowPos;
-                MenuButtons.Add(btn_PlayGame);
+                button = new MenuButton();
+                button.UserDefinedPosition = true;
+                button.OffImage = AssetManager.GetTexture("controls-OFF");
+                button.OnImage = AssetManager.GetTexture("controls-ON");
+                button.Selected += ControlsMenuEntrySelected;
+                button.Position = rowPos;
+                MenuButtons.Add(button);
                 rowPos.X = rowPos.X + 150;
                 // Options Button
-                btn_PlayGame = new MenuButton();
-                btn_PlayGame.UserDefinedPosition = true;
-                btn_PlayGame.OffImage = AssetManager.GetTexture("options-OFF");
-                btn_PlayGame.OnImage = AssetManager.GetTexture("options-ON");
-                btn_PlayGame.Selected += OptionsMenuEntrySelected;
-                btn_PlayGame.Position = rowPos;
-                MenuButtons.Add(btn_PlayGame);
+                button = new MenuButton();
+                button.UserDefinedPosition = true;
+                button.OffImage = AssetManager.GetTexture("options-OFF");
+                button.OnImage = AssetManager.GetTexture("options-ON");
+                button.Selected += OptionsMenuEntrySelected;
+                button.Position = rowPos;
+                MenuButtons.Add(button);
                 rowPos.X = rowPos.X + 150;
                 // Editor Button
-                btn_PlayGame = new MenuButton();
-                btn_PlayGame.UserDefinedPosition = true;
-                btn_PlayGame.OffImage = AssetManager.GetTexture("editor-OFF");
-                btn_PlayGame.OnImage = AssetManager.GetTexture("editor-ON");
-                btn_PlayGame.Selected += EditorMenuEntrySelected;
-                btn_PlayGame.Position = rowPos;
-                MenuButtons.Add(btn_PlayGame);
+                button = new MenuButton();
+                button.UserDefinedPosition = true;
+                button.OffImage = AssetManager.GetTexture("editor-OFF");
+                button.OnImage = AssetManager.GetTexture("editor-ON");
+                button.Selected += EditorMenuEntrySelected;
+                button.Position = rowPos;
+                MenuButtons.Add(button);
                 // Exit Game Button
-                btn_PlayGame = new MenuButton();
-                btn_PlayGame.UserDefinedPosition = true;
-                btn_PlayGame.OffImage = AssetManager.GetTexture("exit-OFF");
-                btn_PlayGame.OnImage = AssetManager.GetTexture("exit-ON");
-                btn_PlayGame.Selected += ExitMainMenu;
-                btn_PlayGame.Position = nextPos;
-                MenuButtons.Add(btn_PlayGame);
+                button = new MenuButton();
+                button.UserDefinedPosition = true;
+                button.OffImage = AssetManager.GetTexture("exit-OFF");
+                button.OnImage = AssetManager.GetTexture("exit-ON");
+                button.Selected += ExitMainMenu;
+                button.Position = nextPos;
+                MenuButtons.Add(button);
                 // Base loading runs only after all buttons are in MenuButtons.
                 base.LoadContent();
             }
@@ -287,20 +282,20 @@ namespace GalvaNia
             spriteBatch.Draw(tex_bg, bgPos, background);
 
             //title
-            Vector2 title = new Vector2(ScreenManager.GraphicsDevice.Viewport.Width / 2 - (tex_titleText.Width / 2), 10);
-            spriteBatch.Draw(tex_titleText, title, new Color(Color.White, TransitionAlpha));
+            Vector2 titlePos = new Vector2(ScreenManager.GraphicsDevice.Viewport.Width / 2 - (tex_titleText.Width / 2), 10);
+            spriteBatch.Draw(tex_titleText, titlePos, new Color(Color.White, TransitionAlpha));
 
             //string tagtoline
             string outlinedText = "Powered by Farseer Physics";
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
             Vector2 screenSize = new Vector2(viewport.Width, viewport.Height);
-            Vector2 tt2lsize = font.MeasureString(outlinedText);
+            Vector2 taglineSize = font.MeasureString(outlinedText);
             // The tagline is anchored to the bottom-right corner, 60 pixels from the right edge
             // and 30 from the bottom.
-            Vector2 tt2lPos = new Vector2(
-                    screenSize.X - tt2lsize.X - 60,
-                    screenSize.Y - tt2lsize.Y - 30);
-            DrawOutlinedText(spriteBatch, font, outlinedText, (int)tt2lPos.X, (int)tt2lPos.Y, new Color(Color.White, TransitionAlpha), new Color(Color.Black, TransitionAlpha));
+            Vector2 taglinePos = new Vector2(
+                    screenSize.X - taglineSize.X - 60,
+                    screenSize.Y - taglineSize.Y - 30);
+            DrawOutlinedText(spriteBatch, font, outlinedText, (int)taglinePos.X, (int)taglinePos.Y, new Color(Color.White, TransitionAlpha), new Color(Color.Black, TransitionAlpha));
 
             spriteBatch.End();
 

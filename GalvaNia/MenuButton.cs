@@ -126,8 +126,7 @@ namespace GalvaNia
         /// </summary>
         public virtual void Draw(MenuScreen screen, Vector2 position, bool isSelected, GameTime gameTime)
         {
-            ScreenManager ss_Manager = screen.ScreenManager;
-            SpriteBatch spriteBatch = ss_Manager.SpriteBatch;
+            SpriteBatch spriteBatch = screen.ScreenManager.SpriteBatch;
 
             // Is the position user defined?
             if (userDefinedPosition == false) this._kPosition = position;

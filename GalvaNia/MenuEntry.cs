@@ -88,8 +88,6 @@ namespace GalvaNia
             ScreenManager screenManager = screen.ScreenManager;
             SpriteBatch spriteBatch = screenManager.SpriteBatch;
             SpriteFont font = screenManager.Font;
-            Vector2 origin = Vector2.Zero;
-            Vector2 orgin = Vector2.Zero;
 
             // When UserDefinedPosition is set, the position passed by the caller is ignored and
             // the stored one is kept.
@@ -98,12 +96,12 @@ namespace GalvaNia
                 this.position = position;
             }
 
-            origin = font.MeasureString(text);
+            Vector2 textSize = font.MeasureString(text);
             // Origin centres the text horizontally and places it half a line down, so Position
             // marks the centre of the line.
-            orgin = new Vector2(origin.X / 2, font.LineSpacing / 2);
+            Vector2 origin = new Vector2(textSize.X / 2, font.LineSpacing / 2);
 
-            DrawOutlinedText(spriteBatch, font, text, (int)this.position.X, (int)this.position.Y, orgin, scale, color, new Color(Color.Black, screen.TransitionAlpha));
+            DrawOutlinedText(spriteBatch, font, text, (int)this.position.X, (int)this.position.Y, origin, scale, color, new Color(Color.Black, screen.TransitionAlpha));
         }
 
         private void DrawOutlinedText(SpriteBatch spriteBatch, SpriteFont font, string text, int xPos, int yPos, Vector2 origin, float scale, Color textColor, Color outlineColor)

@@ -44,7 +44,7 @@ namespace GalvaNia
             languageMenuEntry = new MenuEntry(string.Empty);
             SetMenuEntryText();
             MenuEntry back = new MenuEntry("Back");
-            personaMenuEntry.Selected += PersonaMenuEntryMenuEntrySelected;
+            personaMenuEntry.Selected += PersonaMenuEntrySelected;
             languageMenuEntry.Selected += LanguageMenuEntrySelected;
             back.Selected += OnCancel;
             MenuEntries.Add(personaMenuEntry);
@@ -62,14 +62,14 @@ namespace GalvaNia
         /// <summary>
         /// Event handler for when the Persona menu entry is selected.
         /// </summary>
-        void PersonaMenuEntryMenuEntrySelected(object sender, PlayerIndexEventArgs e)
+        void PersonaMenuEntrySelected(object sender, PlayerIndexEventArgs e)
         {
-            // Cycles Bob, Dave, Geoff, then back to Bob. 2 is the last enum value, so adding a
+            // Cycles Bob, Dave, Geoff, then back to Bob. Geoff is the last enum value, so adding a
             // persona means raising this bound.
-            currentPersona = (SplitterPersona)((int)currentPersona + 1);
+            currentPersona = currentPersona + 1;
 
-            if ((int)currentPersona > 2)
-                currentPersona = 0;
+            if (currentPersona > SplitterPersona.Geoff)
+                currentPersona = SplitterPersona.Bob;
 
             SetMenuEntryText();
         }

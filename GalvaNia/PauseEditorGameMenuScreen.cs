@@ -24,20 +24,20 @@ namespace GalvaNia
             // Create our menu entries.
             MenuEntry resumeGameMenuEntry = new MenuEntry("Resume Game");
             // Entries appear in the order they are added below: resume, save, return to editor.
-            MenuEntry saveEditorMenuEntry = new MenuEntry("Save Level");
-            MenuEntry quitGameMenuEntry = new MenuEntry("Return to Editor");
+            MenuEntry saveMenuEntry = new MenuEntry("Save Level");
+            MenuEntry returnToEditorMenuEntry = new MenuEntry("Return to Editor");
 
 
 
             // Hook up menu event handlers.
             resumeGameMenuEntry.Selected += OnCancel;
-            saveEditorMenuEntry.Selected += SaveMenuEntrySelected;
-            quitGameMenuEntry.Selected += QuitGameMenuEntrySelected;
+            saveMenuEntry.Selected += SaveMenuEntrySelected;
+            returnToEditorMenuEntry.Selected += ReturnToEditorMenuEntrySelected;
 
             // Add entries to the menu.
             MenuEntries.Add(resumeGameMenuEntry);
-            MenuEntries.Add(saveEditorMenuEntry);
-            MenuEntries.Add(quitGameMenuEntry);
+            MenuEntries.Add(saveMenuEntry);
+            MenuEntries.Add(returnToEditorMenuEntry);
         }
 
 
@@ -58,9 +58,9 @@ namespace GalvaNia
         }
 
         /// <summary>
-        /// Event handler for when the Quit Game menu entry is selected.
+        /// Event handler for when the Return to Editor menu entry is selected.
         /// </summary>
-        void QuitGameMenuEntrySelected(object sender, PlayerIndexEventArgs e)
+        void ReturnToEditorMenuEntrySelected(object sender, PlayerIndexEventArgs e)
         {
             // A new EditorScreen is built rather than returning to an earlier one, and the player
             // passed is ControllingPlayer, not e.PlayerIndex.

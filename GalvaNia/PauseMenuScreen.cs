@@ -22,7 +22,7 @@ namespace GalvaNia
         /// <summary>
         /// Constructor.
         /// </summary>
-        public PauseMenuScreen(Level l)
+        public PauseMenuScreen(Level level)
             : base("Paused")
         {
             // Flag that there is no need for the game to transition
@@ -44,7 +44,6 @@ namespace GalvaNia
             quitGameMenuEntry.UserDefinedPosition = true;
 
             MenuButton btn = new MenuButton();
-            Vector2 pos = new Vector2(400, 355);
 
             btn.userDefinedPosition = true;
             btn.OffImage = AssetManager.GetTexture("resume-OFF");
@@ -54,16 +53,12 @@ namespace GalvaNia
             // to-menu.
             MenuButtons.Add(btn);
 
-            pos.Y += 100;
-
             btn = new MenuButton();
             btn.userDefinedPosition = true;
             btn.OffImage = AssetManager.GetTexture("restart-OFF");
             btn.OnImage = AssetManager.GetTexture("restart-ON");
             btn.Selected += ReplayLevelMenuEntrySelected;
             MenuButtons.Add(btn);
-
-            pos.Y += 100;
 
             btn = new MenuButton();
             btn.userDefinedPosition = true;
@@ -72,7 +67,7 @@ namespace GalvaNia
             btn.Selected += QuitGameMenuEntrySelected;
             MenuButtons.Add(btn);
 
-            _level = l;
+            _level = level;
         }
 
 

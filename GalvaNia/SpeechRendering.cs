@@ -154,7 +154,7 @@ namespace GalvaNia
                     return SpeechRenderingCondition.MovedPast;
                 case "AtGoal":
                     return SpeechRenderingCondition.AtGoal;
-                // Unrecognised strings become None. The private overload returns false for None,
+                // Unrecognised strings become None. IsConditionMet returns false for None,
                 // so that condition never opens or closes the bubble.
                 default: return SpeechRenderingCondition.None;
             }
@@ -224,7 +224,7 @@ namespace GalvaNia
                     FollowObject();
                     if (isActive && hasClosed == false)
                     {
-                        isActive = !GetCondition(closeCondition);
+                        isActive = !IsConditionMet(closeCondition);
                     }
                 }
                 else
@@ -234,7 +234,7 @@ namespace GalvaNia
                         // A MovedPast open test measures against the current position. That starts
                         // as openPosition but keeps the last followed spot once FollowObject has
                         // run.
-                        isActive = GetCondition(openCondition);
+                        isActive = IsConditionMet(openCondition);
                         if (isActive)
                             FollowObject();
                     }
@@ -296,7 +296,7 @@ namespace GalvaNia
         /// the player has finished. It also sets hasClosed, so an AtGoal-opened bubble then stays
         /// open.
         /// </summary>
-        private bool GetCondition(SpeechRenderingCondition condition)
+        private bool IsConditionMet(SpeechRenderingCondition condition)
         {
             switch (condition)
             {
@@ -357,7 +357,6 @@ namespace GalvaNia
             Vector3 screenPosition = Global.Graphics.GraphicsDevice.Viewport.Project(new Vector3(position, 0), camera.Projection, camera.View, Matrix.Identity);
             Vector2 position2D = new Vector2(screenPosition.X, screenPosition.Y);
 
-            Vector2 textOrigin = Hud.GetTextOrigin(Fonts.HudFont, text);
             Vector2 textMeasure = font.MeasureString(text);
 
             // Pads the text by 10 px on each side. A text 80x20 gives a 100x40 box centred on the
@@ -411,7 +410,6 @@ namespace GalvaNia
             Vector3 screenPosition = Global.Graphics.GraphicsDevice.Viewport.Project(new Vector3(position, 0), camera.Projection, camera.View, Matrix.Identity);
             Vector2 position2D = new Vector2(screenPosition.X, screenPosition.Y);
 
-            Vector2 textOrigin = Hud.GetTextOrigin(font, text);
             Vector2 textMeasure = font.MeasureString(text);
 
             int width = (int)textMeasure.X + 20;

@@ -33,8 +33,8 @@ namespace GalvaNia
             Vector3 textProjPos = Global.Graphics.GraphicsDevice.Viewport.Project(new Vector3(position, 0), 
                 camera.Projection, camera.View, Matrix.Identity);
 
-            Vector2 realPosToUse = new Vector2(textProjPos.X, textProjPos.Y);
-            Hud.DrawShadowedCenteredString(spriteBatch, Fonts.HudFont, text, realPosToUse, Color.White);
+            Vector2 screenPosition = new Vector2(textProjPos.X, textProjPos.Y);
+            Hud.DrawShadowedCenteredString(spriteBatch, Fonts.HudFont, text, screenPosition, Color.White);
         }
     }
 }

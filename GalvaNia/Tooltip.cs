@@ -41,15 +41,15 @@ namespace GalvaNia
         {
             // The world matrix is identity, so _kPosition is used as a world position as it
             // stands. Only the projected X and Y are used.
-            Vector3 target = spriteBatch.GraphicsDevice.Viewport.Project(_kPosition, cam.Projection, cam.View, Matrix.Identity);
+            Vector3 screenPosition = spriteBatch.GraphicsDevice.Viewport.Project(_kPosition, cam.Projection, cam.View, Matrix.Identity);
 
             // The origin is the texture centre, so the tip is centred on the point. Integer
             // division drops the half pixel, for example width 201 gives 100.
-            Vector2 origin = new Vector2((float)(tex_Tip.Width / 2), (float)(tex_Tip.Height / 2));
+            Vector2 origin = new Vector2(tex_Tip.Width / 2, tex_Tip.Height / 2);
 
             spriteBatch.Begin();
 
-            spriteBatch.Draw(tex_Tip, new Vector2(target.X, target.Y), null, Color.White, 0, origin, 0.3f, SpriteEffects.None, 0);
+            spriteBatch.Draw(tex_Tip, new Vector2(screenPosition.X, screenPosition.Y), null, Color.White, 0, origin, 0.3f, SpriteEffects.None, 0);
 
             spriteBatch.End();
         }
