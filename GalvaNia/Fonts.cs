@@ -136,31 +136,31 @@ namespace GalvaNia
             // Each pass turns one space into a newline, and the loop stops after maximumLines
             // breaks, so the result can hold maximumLines + 1 lines with the last one left
             // over-long.
-            for (int charsAccountedFor = 0, indexOflatestSpace = 0;
+            for (int charsAccountedFor = 0, indexOfLatestSpace = 0;
                     text.Length - charsAccountedFor > maximumCharactersPerLine && lines < maximumLines;
                         lines++)
             {
-                int indexOfNextSpace = indexOflatestSpace;
+                int indexOfNextSpace = indexOfLatestSpace;
 
                 // Walks forward through the spaces and keeps the last one that falls before
                 // charsAccountedFor + maximumCharactersPerLine. For "aaa bbb ccc" with a limit of
                 // 5, the first line breaks at index 3.
                 while (indexOfNextSpace >= 0 && indexOfNextSpace < charsAccountedFor + maximumCharactersPerLine)
                 {
-                    indexOflatestSpace = indexOfNextSpace;
-                    indexOfNextSpace = text.IndexOf(' ', indexOflatestSpace + 1);
+                    indexOfLatestSpace = indexOfNextSpace;
+                    indexOfNextSpace = text.IndexOf(' ', indexOfLatestSpace + 1);
                 }
 
                 // If no space lies inside the current window (one word is longer than the limit),
                 // wrapping stops and the rest of the text is left as it is.
-                if (indexOflatestSpace < charsAccountedFor)
+                if (indexOfLatestSpace < charsAccountedFor)
                     break;
 
                 // The replacement is made in place on a single character, so every index into text
                 // still matches the builder.
-                builder.Replace(' ', '\n', indexOflatestSpace, 1);
+                builder.Replace(' ', '\n', indexOfLatestSpace, 1);
                 // The next line starts just after the newline that was put in.
-                charsAccountedFor = indexOflatestSpace + 1;
+                charsAccountedFor = indexOfLatestSpace + 1;
             }
 
             return builder.ToString();

@@ -61,9 +61,9 @@ namespace GalvaNia
 
         #region Update and Draw
 
-        private void MoveMountains(ref Vector2[] pos, Vector2 vel, float gameTime)
+        private void MoveMountains(ref Vector2[] pos, Vector2 vel, float elapsedSeconds)
         {
-            Vector2 velocity = vel * gameTime;
+            Vector2 velocity = vel * elapsedSeconds;
             pos[0] += velocity;
             pos[1] += velocity;
         }

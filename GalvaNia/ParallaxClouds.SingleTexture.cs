@@ -14,7 +14,7 @@ namespace GalvaNia
     /// </summary>
     partial class ParallaxClouds
     {
-        #region Constructor 2
+        #region Constructor
         /// <summary>
         /// Creates the given number of clouds below the given height.
         /// </summary>
