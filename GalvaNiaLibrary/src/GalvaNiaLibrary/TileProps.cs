@@ -20,8 +20,8 @@ namespace GalvaNiaLibrary
         /// null as well as an empty list.
         /// </summary>
         private List<int> m_target;
-        Vector3 m_positionA;
-        Vector3 m_positionB;
+        Vector3 m_startPosition;
+        Vector3 m_endPosition;
 
         /// <summary>
         /// Parameterless constructor kept so the content loader can create instances before it sets
@@ -55,14 +55,14 @@ namespace GalvaNiaLibrary
         /// </summary>
         public Vector3 StartPosition
         {
-            get { return m_positionA; }
-            set { m_positionA = value; }
+            get { return m_startPosition; }
+            set { m_startPosition = value; }
         }
 
         public Vector3 EndPosition
         {
-            get { return m_positionB; }
-            set { m_positionB = value; }
+            get { return m_endPosition; }
+            set { m_endPosition = value; }
         }
 
         public String TextureString
