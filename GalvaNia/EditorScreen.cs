@@ -254,7 +254,6 @@ namespace GalvaNia
             // ControllingPlayer must have a value here. .Value throws otherwise.
             int playerIndex = (int)ControllingPlayer.Value;
 
-            KeyboardState keyboardState = input.CurrentKeyboardStates[playerIndex];
             gamePadState = input.CurrentGamePadStates[playerIndex];
 
             bool gamePadDisconnected = !gamePadState.IsConnected &&

@@ -307,7 +307,6 @@ namespace GalvaNia
             // Look up inputs for the active player profile.
             int playerIndex = (int)ControllingPlayer.Value;
 
-            KeyboardState keyboardState = input.CurrentKeyboardStates[playerIndex];
             keyInput = input;
             GamePadState gamePadState = input.CurrentGamePadStates[playerIndex];
 
